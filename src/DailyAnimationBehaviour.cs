@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Extra daily animation added to a ball's random choices with the given weight.
+/// </summary>
+public class DailyAnimationBehaviour : AdditionalAI
+{
+	public AnimationClip animation;
+	public float weight = 1;
+
+	public override void addAnimation(CountryBall ball, List<AnimationClip> list)
+	{
+		list.Add(animation);
+	}
+
+	public override void decideAI(CountryBall ball, List<CountryBallBase.RandomChoice> list)
+	{
+		list.Add(new CountryBallBase.RandomChoice() { data = this, weight = weight });
+	}
+
+	public IEnumerator doWork(CountryBall ball)
+	{
+		ball.GetComponent<Animation>().Play(animation.name);
+
+		// This checks the Animation on this behaviour's own object, not on ball, so the wait ends
+		// by that object's state.
+		while (GetComponent<Animation>().isPlaying)
+		{
+			yield return null;
+		}
+	}
+	public virtual Coroutine decideAction(CountryBall ball)
+	{
+		return StartCoroutine(doWork(ball));
+
+	}
+
+}
