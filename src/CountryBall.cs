@@ -159,7 +159,7 @@ public class CountryBall : CountryBallBase, IHittable {
 	/// Attached RepulsiveObjects tied to an object of the same type, or any when a Full object
 	/// arrives, are destroyed before the new one is set.
 	/// </summary>
-	public virtual void setObject(ObjectData data) {
+	public override void setObject(ObjectData data) {
 		foreach (var state in GetComponents<RepulsiveObject>()) {
 			if (state.relative is ObjectData) {
 				ObjectData target = state.relative as ObjectData;
@@ -171,7 +171,7 @@ public class CountryBall : CountryBallBase, IHittable {
 		base.setObject(data);
 		updateAnimation();
 	}
-	public virtual void removeObject(ObjectData.ObjectType objectType) {
+	public override void removeObject(ObjectData.ObjectType objectType) {
 		ObjectData removeTarget = null;
 		if (decoration && decoration.objectType == ObjectData.ObjectType.Full) {
 			removeTarget = decoration;

@@ -31,7 +31,7 @@ public class DailyAnimationBehaviour : AdditionalAI
 			yield return null;
 		}
 	}
-	public virtual Coroutine decideAction(CountryBall ball)
+	public override Coroutine doAction(CountryBall ball)
 	{
 		return StartCoroutine(doWork(ball));
 

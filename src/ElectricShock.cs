@@ -41,9 +41,7 @@ public class ElectricShock : PlayerWeapon
         else
         {
             var talkList = TextManager.GetList(data.name, "common");
-            // The specific lines are looked up by this component's name, not by data.name as the
-            // common lines are.
-            var specialList = TextManager.GetList(name, MainData.avatarCountry.name);
+            var specialList = TextManager.GetList(data.name, MainData.avatarCountry.name);
             if (specialList != null)
             {
                 talkList.AddRange(specialList);

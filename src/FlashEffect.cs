@@ -16,7 +16,7 @@ public class FlashEffect : MonoBehaviour
     /// Reuses an existing effect on the target, restarting its countdown instead of stacking a
     /// second one.
     /// </summary>
-    public static FlashEffect create(GameObject target, float lifespan)
+    public static FlashEffect create(GameObject target, float lifespan = 0.5f)
     {
         var r = target.GetComponent<FlashEffect>();
         if (r)

@@ -404,8 +404,6 @@ public class GameController : MonoBehaviour
         {
             var textList = TextManager.GetList(listName, "common");
             var textList2 = TextManager.GetList(this.name, MainData.avatarCountry.name);
-            // AddRange changes the list returned by TextManager, so those extra lines may stay on
-            // the common list.
             if (textList2 != null)
                 textList.AddRange(textList2);
             commonLibrary.upperTextBubble.showText(textList[UnityEngine.Random.Range(0, textList.Count)], english: true);

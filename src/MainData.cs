@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using CodeStage.AntiCheat.ObscuredTypes;
 using bririnor;
-using SuperSplines;
 
 /// <summary>
 /// Static save and load store; every list here is null until initProcess has run, so callers must
@@ -21,6 +20,8 @@ public class MainData : MonoBehaviour {
         Emu,
         WallDestroy,
         YouKillUS,
+        Normal,
+        Selfie,
 	}
 	public static float talkSpeed = 5f;
 	public static List<string> unlockedGameModes;

@@ -256,7 +256,7 @@ public class MainGameController : GameController {
                 repulse.data = currentCrisis;
                 repulse.relative = currentCrisis.source;
                 return instance;
-            } else if (currentCrisis.crisisType == CrisisData.CrisisType.Country) {
+            } else if (currentCrisis.crisisType == CrisisData.CrisisType.CountryAction) {
                 if (ball == null) {
                     var aList = CountryBall.getInnocentList();
                     if (aList.Count > 0) {

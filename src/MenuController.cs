@@ -78,7 +78,7 @@ public class MenuController : MonoBehaviour
     public void onCensorshipToggle()
     {
         MainData.settingData.disableCensorship = censorshipToggle.isOn;
-        GlobalEventManager.Invoke("CensorshipToggle");
+        MainEventListener.Trigger("CensorshipToggle");
     }
 
     public void onEveryPlayToggle()

@@ -68,7 +68,7 @@ public class MusicSoundController
 
 	private static AudioSource currentMusic;
 	private static AudioClip currentMusicClip;
-	public static void playMusic(AudioClip clip, bool loop = true)
+	public static void playMusic(AudioClip clip = null, bool loop = true)
 	{
 		if (currentMusicClip == clip)
 		{

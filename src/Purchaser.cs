@@ -1,11 +1,8 @@
 using System;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using RavingBots.PurchaseReceiptValidation;
-using RavingBots.PurchaseReceiptValidation.Examples;
 
 public class Purchaser : MonoBehaviour, IStoreListener
 {

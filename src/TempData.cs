@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
-using CodeStage.AntiCheat;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>

@@ -122,7 +122,7 @@ public class TestGameController : GameController {
                 var repulse = instance.AddComponent<RepulsiveObject>();
                 repulse.data = currentCrisis;
                 repulse.relative = currentCrisis.source;
-            } else if (currentCrisis.crisisType == CrisisData.CrisisType.Country) {
+            } else if (currentCrisis.crisisType == CrisisData.CrisisType.CountryAction) {
                 if (ball == null) {
                     var aList = CountryBall.getInnocentList();
                     if (aList.Count > 0) {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Xml.Serialization;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 public class TextManager {
@@ -28,14 +27,12 @@ public class TextManager {
         yield return null;
         endings = TextPack.LoadFromStreamingFolder("endings.txt");
         yield return null;
-        // Dictionary.Add throws if a weapon and a crisis share a name, or if init runs twice,
-        // because the table is static and never cleared.
         foreach (var data in MainData.weaponList) {
-            dict.Add(data.name, TextPack.LoadFromStreamingFolder("weapon/" + data.name + ".txt"));
+            dict[data.name] = TextPack.LoadFromStreamingFolder("weapon/" + data.name + ".txt");
         }
         foreach (CrisisData data in Resources.LoadAll<CrisisData>("crisis"))
         {
-            dict.Add(data.name, TextPack.LoadFromStreamingFolder("crisis/" + data.name + ".txt"));
+            dict[data.name] = TextPack.LoadFromStreamingFolder("crisis/" + data.name + ".txt");
         }
         Debug.Log("init done");
     }

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+// The engine host's part: points the engine stand-in at the data and a save folder, fills the scene
+// table, runs the game's load-time methods, loads "launching" and runs frames in real time.
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		double seconds = args.Length > 0 ? double.Parse(args[0], CultureInfo.InvariantCulture) : double.PositiveInfinity;
+		EngineHost.dataPath = AppContext.BaseDirectory;
+		EngineHost.persistentDataPath = Path.GetFullPath("save");
+		Directory.CreateDirectory(EngineHost.persistentDataPath);
+		Scenes.fill();
+		SceneManager.LoadScene("launching");
+		EngineHost.Frame(0);
+		EngineHost.RunInitializeOnLoadMethods(typeof(MainData).Assembly);
+
+		var clock = Stopwatch.StartNew();
+		double last = 0;
+		while (clock.Elapsed.TotalSeconds < seconds)
+		{
+			double now = clock.Elapsed.TotalSeconds;
+			EngineHost.Frame((float)(now - last));
+			last = now;
+			show();
+			Thread.Sleep(1000 / 30);
+		}
+	}
+
+	// Nothing draws here, so the screen is told in the console: the active scene and each text shown that changed.
+	static string scene;
+	static readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
+
+	static void show()
+	{
+		if (SceneManager.GetActiveScene().name != scene)
+		{
+			scene = SceneManager.GetActiveScene().name;
+			Console.WriteLine("[scene] " + scene);
+		}
+		foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
+		{
+			if (string.IsNullOrEmpty(text.text) || (shown.TryGetValue(text, out var last) && last == text.text)) continue;
+			shown[text] = text.text;
+			Console.WriteLine("[text] " + text.name + ": " + text.text);
+		}
+	}
+}

@@ -1,0 +1,4 @@
+public interface IHittable {
+	void damage(DamageData data);
+	float getHealthRate();
+}

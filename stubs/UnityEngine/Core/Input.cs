@@ -1,0 +1,23 @@
+// Stand-in for the Unity engine (UnityEngine.Input, KeyCode), not the engine itself.
+// The state is what EngineHost holds; nothing is pressed unless a host or test sets it.
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None, Backspace, Tab, Return, Escape, Space, Menu,
+        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+    }
+
+    public static class Input
+    {
+        public static bool GetKeyDown(KeyCode key) => EngineHost.keysDown.Contains(key);
+        public static bool GetKey(KeyCode key) => EngineHost.keysHeld.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => EngineHost.keysUp.Contains(key);
+        public static bool GetMouseButtonDown(int button) => EngineHost.mouseDown.Contains(button);
+        public static bool GetMouseButton(int button) => EngineHost.mouseHeld.Contains(button);
+        public static bool GetMouseButtonUp(int button) => EngineHost.mouseUp.Contains(button);
+        public static Vector3 mousePosition => EngineHost.mousePosition;
+        public static int touchCount => EngineHost.touchCount;
+    }
+}

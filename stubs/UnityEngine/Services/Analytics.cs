@@ -1,0 +1,18 @@
+// Stand-in for Unity Analytics (UnityEngine.Analytics), not the library itself: a plain stand-in that
+// lets the game's code run; events are logged.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok }
+
+    public static class Analytics
+    {
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            Debug.Log("Analytics: " + customEventName + " {" + string.Join(", ", eventData.Select(p => p.Key + ": " + p.Value)) + "}");
+            return AnalyticsResult.Ok;
+        }
+    }
+}
