@@ -9,6 +9,13 @@ public static class Scenes
 	{
 		EngineHost.scenes["launching"] = launching;
 		EngineHost.scenes["opening"] = opening;
+		EngineHost.scenes["menu"] = menu;
+		EngineHost.scenes["main"] = main;
+		EngineHost.scenes["wall_opening"] = wallOpening;
+		EngineHost.scenes["wall"] = wall;
+		EngineHost.scenes["emu_opening"] = emuOpening;
+		EngineHost.scenes["emu"] = emu;
+		EngineHost.scenes["gameover"] = gameover;
 	}
 
 	static T blank<T>(string name) where T : UnityEngine.Object
@@ -42,5 +49,71 @@ public static class Scenes
 			o.mainCamera = cam;
 			o.nextScene = "menu";
 		});
+	}
+
+	public const string newsUrl = "http://127.0.0.1:8123/";
+
+	static void menu()
+	{
+		camera(new Vector3(0, 0, -60));
+		EngineHost.Build<MainMenuController>("menu", m => {
+			m.settings = EngineHost.Build<MenuController>("settings");
+			m.avatar = menuAvatar(m);
+			m.shop = menuShop(m);
+			m.comic = menuComic(m);
+			m.credit = menuCredit(m);
+			m.news = menuNews(m);
+			m.avatars = new[] { EngineHost.Build<CountryBallBackground>("avatar ball") };
+		});
+	}
+
+	static MenuAvatarController menuAvatar(MainMenuController hub)
+	{
+		return EngineHost.Build<MenuAvatarController>("avatar", a => a.main = hub);
+	}
+
+	static MenuShopController menuShop(MainMenuController hub)
+	{
+		EngineHost.Build<Purchaser>("purchaser");
+		return EngineHost.Build<MenuShopController>("shop", s => s.main = hub);
+	}
+
+	static MenuComicController menuComic(MainMenuController hub)
+	{
+		return EngineHost.Build<MenuComicController>("comic", c => c.menu = hub);
+	}
+
+	static MenuCreditController menuCredit(MainMenuController hub)
+	{
+		return EngineHost.Build<MenuCreditController>("credit");
+	}
+
+	static NewsPanelV2 menuNews(MainMenuController hub)
+	{
+		return EngineHost.Build<NewsPanelV2>("news", n => n.url = newsUrl);
+	}
+
+	static void main()
+	{
+	}
+
+	static void wallOpening()
+	{
+	}
+
+	static void wall()
+	{
+	}
+
+	static void emuOpening()
+	{
+	}
+
+	static void emu()
+	{
+	}
+
+	static void gameover()
+	{
 	}
 }
