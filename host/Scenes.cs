@@ -18,7 +18,7 @@ public static class Scenes
 		EngineHost.scenes["gameover"] = gameover;
 	}
 
-	static T blank<T>(string name) where T : UnityEngine.Object
+	public static T blank<T>(string name) where T : UnityEngine.Object
 	{
 		var asset = (T)Activator.CreateInstance(typeof(T), true);
 		asset.name = name;
