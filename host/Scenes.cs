@@ -115,5 +115,9 @@ public static class Scenes
 
 	static void gameover()
 	{
+		var result = EngineHost.Build<GameOverController>("gameover").resultPanel;
+		foreach (var c in new Component[] { result.score, result.solved, result.timer, result.coin, result.extraCoin, result.movieButton })
+			c.transform.SetParent(result.root.transform, false);
+		result.extraCoin.text = "+{0} for playing, +{1} for the score";
 	}
 }

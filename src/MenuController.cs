@@ -98,6 +98,7 @@ public class MenuController : MonoBehaviour
     public void onEndingTest(int gameoverType)
     {
         MainData.gameoverType = (MainData.GameOverType)gameoverType;
+        TempData.startNew();
         TempData.current.scoreRecord = 9999;
         SceneManager.LoadScene("gameover");
     }
