@@ -1,8 +1,10 @@
 using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J27 opening helper, J101 language, J103 seasonal decorations.
+// J27 opening helper, J89 ending tester, J96 poster tool, J101 language, J103 seasonal decorations.
 public class ToolTests : GameTest
 {
 	[Fact]
@@ -52,5 +54,45 @@ public class ToolTests : GameTest
 		// Ends the day before it starts: the window crosses the new year and holds today on any date.
 		Assert.True(decorate(today.AddDays(-1), today.AddDays(-2)));
 		Assert.False(decorate(today.AddDays(1), today.AddDays(2)));
+	}
+
+	[Fact]
+	public void endingTesterRunsTheEndingItFindsToItsEnd()
+	{
+		init();
+		var ending = UnityEngine.Object.Instantiate(Resources.Load<EndingBase>("gameover/vault"));
+		var log = new StringWriter();
+		var console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			EngineHost.Build<EndingTester>("tester");
+			seconds(40);
+		}
+		finally { Console.SetOut(console); }
+		Assert.Contains("test end", log.ToString());
+	}
+
+	[Fact]
+	public void posterToolHidesOneAmericaAndWritesItsPng()
+	{
+		init();
+		var america = MainData.countrySearchList["united_state_america"];
+		var poster = EngineHost.Build<WhereMerica>("poster", w => {
+			w.total = 40;
+			w.america = america;
+			w.waldoHat = MainData.decorationList[0];
+		});
+		var cwd = Directory.GetCurrentDirectory();
+		Directory.SetCurrentDirectory(saveDir);
+		try { seconds(6); }
+		finally { Directory.SetCurrentDirectory(cwd); }
+
+		var balls = poster.GetComponentsInChildren<CountryBallBackground>().Where(b => b.transform.parent == poster.transform && b != poster.countrySource).ToArray();
+		Assert.Equal(40, balls.Length);
+		Assert.Single(balls, b => b.getCountry() == america && b.name == "usa");
+		var png = File.ReadAllBytes(Path.Combine(saveDir, "whereMerica.png"));
+		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
+		Assert.Equal(2048, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
 	}
 }
