@@ -34,6 +34,8 @@ public class MainMenuController : MonoBehaviour
 
 	void Start()
 	{
+		// The mode openings replayed from the gallery come back here by a plain load.
+		MainData.gameoverPreview = false;
 		MusicSoundController.playMusic(music);
 
 		foreach (var ball in avatars)

@@ -88,6 +88,7 @@ public class OpeningController : MonoBehaviour
 		if (MainData.gameoverPreview)
 		{
 			Application.UnloadLevel("opening");
+			MainData.gameoverPreview = false;
 			MainData.gameoverPreviewFallback();
 		}
 		else
