@@ -80,17 +80,61 @@ public static class Scenes
 
 	static MenuComicController menuComic(MainMenuController hub)
 	{
-		return EngineHost.Build<MenuComicController>("comic", c => c.menu = hub);
+		var button = EngineHost.Build<MenuComicControllerButton>("comic button", b => b.gameObject.AddComponent<UnityEngine.UI.Button>());
+		return EngineHost.Build<MenuComicController>("comic", c => {
+			c.menu = hub;
+			c.menubuttonSource = button;
+			EngineHost.Fill(c);
+			c.comicPanel.SetActive(false);
+			c.disableObjects = new[] { Camera.main.gameObject, hub.gameObject, c.gameObject };
+			c.comics = Array.ConvertAll(Resources.LoadAll<CrisisData>("crisis"), d => new MenuComicController.ComicData { title = d.name, crisis = d });
+			c.animations = new[] {
+				ending("Vault", MainData.GameOverType.NotEnoughPopulation),
+				ending("Court", MainData.GameOverType.PlayerDamageTooMuch),
+				ending("Burn", MainData.GameOverType.TooDepressive),
+				ending("Obesity", MainData.GameOverType.Obesity),
+				ending("Emu war", MainData.GameOverType.Emu),
+				ending("No wall", MainData.GameOverType.WallDestroy),
+				ending("Kill USA", MainData.GameOverType.YouKillUS),
+				cutscene("Opening", "opening", "opening"),
+				cutscene("Wall opening", "wall", "wall_opening"),
+				cutscene("Emu opening", "emu", "emu_opening"),
+			};
+			c.musics = new[] {
+				new MenuComicController.MusicData { title = "Menu theme", clip = blank<AudioClip>("menu") },
+				new MenuComicController.MusicData { title = "Opening theme", clip = blank<AudioClip>("opening") },
+				new MenuComicController.MusicData { title = "Game over theme", clip = blank<AudioClip>("gameover") },
+			};
+		});
+
+		MenuComicController.AnimationData ending(string title, MainData.GameOverType type) =>
+			new MenuComicController.AnimationData { title = title, gameover = type };
+		MenuComicController.AnimationData cutscene(string title, string id, string scene) =>
+			new MenuComicController.AnimationData { title = title, gameover = MainData.GameOverType.Selfie, id = id, scene = scene };
 	}
 
 	static MenuCreditController menuCredit(MainMenuController hub)
 	{
-		return EngineHost.Build<MenuCreditController>("credit");
+		var message = EngineHost.Build<UnityEngine.UI.Text>("message").gameObject.AddComponent<CanvasGroup>();
+		return EngineHost.Build<MenuCreditController>("credit", c => {
+			c.britishHongKong = Resources.Load<CountryData>("country_out/britishHongKong");
+			c.beer = Resources.Load<ObjectData>("decoration_out/beer");
+			c.websiteURL = "https://example.com/";
+			c.twitterURL = "https://twitter.com/example";
+			c.facebookURL = "https://www.facebook.com/example";
+			c.messageCanvas = message;
+			c.messageUnlock = "Develop mode on";
+			c.messageRelock = "Develop mode off";
+		});
 	}
 
 	static NewsPanelV2 menuNews(MainMenuController hub)
 	{
-		return EngineHost.Build<NewsPanelV2>("news", n => n.url = newsUrl);
+		return EngineHost.Build<NewsPanelV2>("news", n => {
+			n.url = newsUrl;
+			EngineHost.Fill(n);
+			n.itemSource.transform.SetParent(n.canvas.transform, false);
+		});
 	}
 
 	static void main()
