@@ -176,6 +176,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // Play ends: live objects get OnDisable and OnDestroy, as when the player quits.
+            foreach (var go in objects.ToArray())
+                if (!go.destroyed && go.tr.parentT == null) DestroyNow(go);
             foreach (var go in objects)
             {
                 go.destroyed = true;

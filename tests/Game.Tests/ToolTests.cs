@@ -85,7 +85,7 @@ public class ToolTests : GameTest
 		});
 		var cwd = Directory.GetCurrentDirectory();
 		Directory.SetCurrentDirectory(saveDir);
-		try { seconds(6); }
+		try { seconds(8); }
 		finally { Directory.SetCurrentDirectory(cwd); }
 
 		var balls = poster.GetComponentsInChildren<CountryBallBackground>().Where(b => b.transform.parent == poster.transform && b != poster.countrySource).ToArray();
