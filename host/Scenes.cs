@@ -99,10 +99,86 @@ public static class Scenes
 
 	static void wallOpening()
 	{
+		Canvas talk(string name)
+		{
+			var canvas = EngineHost.Build<Canvas>(name);
+			EngineHost.Build<UnityEngine.UI.Text>(name + " text").transform.SetParent(canvas.transform, false);
+			return canvas;
+		}
+		var o = EngineHost.Build<WallOpeningController>("wall opening", w => {
+			w.mainScene = "menu";
+			w.talkUS = talk("talk us");
+			w.talkMexico = talk("talk mexico");
+		});
+		o.usa.setCountry(Resources.Load<CountryData>("country/united_state_america"));
+		o.mexico.setCountry(Resources.Load<CountryData>("country/mexico"));
 	}
 
 	static void wall()
 	{
+		// A template the scene keeps switched off, so it does not run.
+		T off<T>(Component parent, string name) where T : Component
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			go.transform.SetParent(parent.transform, false);
+			var c = go.AddComponent<T>();
+			EngineHost.Fill(c);
+			return c;
+		}
+		UpperPanelCountryBall ball(string name, bool isPlayer) => EngineHost.Build<UpperPanelCountryBall>(name, b => {
+			b.gameObject.AddComponent<Animation>();
+			b.isPlayer = isPlayer;
+			b.animations = new UpperPanelCountryBall.Animations { idleAnimations = new[] { blank<AnimationClip>("idle") } };
+		});
+		AnimationCurve curve(float start, float end) => new AnimationCurve(new Keyframe(0, start), new Keyframe(1, end));
+
+		const float radius = 60;
+		var cam = camera(new Vector3(0, 160, -120));
+		EngineHost.Build<WallGameController>("wall", w => {
+			w.gameID = "wall";
+			w.planet = EngineHost.Build<Planet>("planet", p => p.radius = radius);
+			w.camera = cam.gameObject.AddComponent<CameraController>();
+			w.us = EngineHost.Build<WalledUSABall>("us", u => {
+				u.main = w;
+				u.transform.position = Vector3.up * radius;
+				u.country = Resources.Load<CountryData>("country/united_state_america");
+				u.gameObject.AddComponent<Ally>();
+				u.gameObject.AddComponent<SphereCollider>().radius = 5;
+				u.animationSetting = new WalledUSABall.AnimationSetting {
+					animation = u.gameObject.AddComponent<Animation>(),
+					idle = new[] { blank<AnimationClip>("idle") },
+					shoot = blank<AnimationClip>("shoot"),
+				};
+				u.gunDamage = new DamageData { damage = 0.5f };
+			});
+			w.wallRenderer = EngineHost.Build<MeshRenderer>("wall model");
+			w.immigrantSource = Resources.Load<ImmigrantBehaviour>("wall/immigrant");
+			w.ufoSource = Resources.Load<SombreroUFO>("wall/ufo");
+			w.cannonSource = Resources.Load<MexicanCannon>("wall/cannon");
+			w.moneyEquips = new[] { Resources.Load<ObjectData>("wall/money_bag") };
+			w.highChanceCountrys = new[] { Resources.Load<CountryData>("country/mexico") };
+			w.exceptionsCountrys = new[] { w.us.country };
+			w.difficultySetting = new WallGameController.DifficultySetting {
+				spawnTimeCurve = curve(5, 2),
+				moneySpawnCurce = curve(0.2f, 0.5f),
+				ufoSpawnCurce = curve(0.1f, 0.3f),
+				cannonSpawnCurce = curve(0.1f, 0.3f),
+			};
+			w.upperPanel = EngineHost.Build<UpperPanel>("upper panel", u => {
+				u.leftBall = ball("left ball", true);
+				u.rightBall = ball("right ball", false);
+			});
+			w.npcSpeak = EngineHost.Build<NpcSpeakSystem>("npc speak", n => n.bubbleSource = off<CountryOnEarthTextBubble>(n, "bubble"));
+			w.commonLibrary = new GameController.CommonLibrary {
+				countrySource = Resources.Load<CountryBall>("Prefabs/CountryBall"),
+				pausePanel = off<PausePanel>(w, "pause"),
+				gameOver = off<GameOverScreen>(w, "game over"),
+				bottomWeaponPanel = EngineHost.Build<BottomWeaponPanel>("weapon bar", b => b.sourceButton = off<BottomWeaponButton>(b, "weapon button")),
+			};
+		});
+		EngineHost.Build<WallGameExtraDeco>("sun");
+		EngineHost.Build<BrickBuild>("bricks", b => b.transform.position = Vector3.up * radius);
 	}
 
 	static void emuOpening()

@@ -1,0 +1,175 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// J26 wall opening, J52 wall round, J53 walker, J54 money carrier, J55 UFO, J56 cannon, J57 US turret.
+public class WallTests : GameTest
+{
+	WallGameController wall;
+	float bar => wall.uiLibrary.wallBar.value;
+
+	void openWall()
+	{
+		// Reset drops the old objects without OnDisable, so the registries are emptied here.
+		ImmigrantBehaviour.list.Clear();
+		SombreroUFO.list.Clear();
+		Ally.list.Clear();
+		CountryBall.list.Clear();
+		init();
+		SceneManager.LoadScene("wall");
+		frames(1);
+		wall = find<WallGameController>();
+	}
+
+	static void press(KeyCode key)
+	{
+		EngineHost.keysDown.Add(key);
+		frames(2);
+	}
+
+	CountryBall walker()
+	{
+		press(KeyCode.A);
+		return ImmigrantBehaviour.list[0].GetComponentInParent<CountryBall>();
+	}
+
+	[Fact]
+	public void openingTellsItsLinesUnlocksWallAndEndsInTheMenu()
+	{
+		init();
+		SceneManager.LoadScene("wall_opening");
+		frames(1);
+		var opening = find<WallOpeningController>();
+		var lines = TextManager.general.GetList("wall_opening");
+		Assert.Equal(MainData.avatarCountry, opening.avatar.getCountry());
+		Assert.Contains("wall", MainData.contentUnlockedList);
+		seconds(3.5f);
+		Assert.Equal(lines[0].Replace("[us]", ""), opening.talkUS.GetComponentInChildren<Text>().text);
+		EngineHost.mouseDown.Add(0);
+		frames(3);
+		Assert.False(opening.talkUS.gameObject.activeSelf);
+		Assert.Equal(lines[1].Replace("[mx]", ""), opening.talkMexico.GetComponentInChildren<Text>().text);
+		for (int i = 0; i < 600 && activeScene != "menu"; i++) frames(1);
+		Assert.Equal("menu", activeScene);
+	}
+
+	[Fact]
+	public void walkerAtTheWallLowersItsHpAndTheRoundEndsWithTheWallOrTheUsBall()
+	{
+		openWall();
+		Assert.Equal(TextManager.general.GetList("tutor_wall")[0], wall.commonLibrary.upperTextBubble.text.text);
+		walker();
+		seconds(15);
+		Assert.Equal(1f, bar);
+		seconds(4);
+		Assert.InRange(bar, 0.9f, 0.999f);
+		Assert.True(wall.uiLibrary.wallBar.reducing);
+		seconds(2);
+		Assert.True(CountryBall.list.Count + SombreroUFO.list.Count + Object.FindObjectsOfType<MexicanCannon>().Length > 1);
+
+		wall.changeHealth(-wall.wallHpMax);
+		var screen = wall.commonLibrary.gameOver;
+		seconds(1.5f);
+		Assert.Equal(MainData.GameOverType.WallDestroy, MainData.gameoverType);
+		Assert.Equal("Wall Destroyed", screen.message.text);
+		seconds(4);
+		Assert.Equal("gameover", activeScene);
+
+		openWall();
+		wall.us.damage(new DamageData { damage = wall.us.hpMax });
+		frames(1);
+		Assert.Equal(MainData.GameOverType.YouKillUS, MainData.gameoverType);
+	}
+
+	[Fact]
+	public void alliesAtTheSpawnPoleAreHurtEverySecond()
+	{
+		openWall();
+		CountryBall ball(bool ally)
+		{
+			var b = Object.Instantiate(wall.commonLibrary.countrySource, Vector3.down * 60, Quaternion.identity);
+			b.gameObject.layer = LayerMask.NameToLayer("Objects");
+			if (ally) b.gameObject.AddComponent<Ally>();
+			return b;
+		}
+		var friend = ball(true);
+		var enemy = ball(false);
+		seconds(1.05f);
+		Assert.InRange(friend.hp, 0.5f, 0.51f);
+		Assert.Equal(1f, enemy.hp);
+	}
+
+	[Fact]
+	public void tappedWalkerTakesOneAndAHalfTimesTheDamageAndItsKillScores()
+	{
+		openWall();
+		var ball = walker();
+		var tap = new PointerEventData(null) { pressPosition = Camera.main.WorldToScreenPoint(ball.transform.TransformPoint(new Vector3(0, 4, 0))) };
+		wall.commonLibrary.dragArea.OnPointerClick(tap);
+		Assert.Equal(1f - 0.25f * 1.5f, ball.hp, 4);
+		for (int i = 0; i < 3; i++) wall.commonLibrary.dragArea.OnPointerClick(tap);
+		frames(3);
+		Assert.False(ball);
+		Assert.Equal(wall.immigrantSource.score, wall.score);
+		Assert.Equal(wall.immigrantSource.score.ToString("000000"), wall.upperPanel.score.text);
+	}
+
+	[Fact]
+	public void moneyCarrierArrivingRepairsTheWallAndPays()
+	{
+		openWall();
+		wall.changeHealth(-5);
+		press(KeyCode.D);
+		Assert.True(ImmigrantBehaviour.list[0].money);
+		seconds(19);
+		Assert.Empty(ImmigrantBehaviour.list);
+		Assert.Equal((wall.wallHpMax - 5 + wall.wallHpAdd) / wall.wallHpMax, bar, 4);
+		Assert.Equal(2, TempData.current.coinRecord);
+		Assert.Equal(1, TempData.current.investmentRecord);
+		Assert.Equal(wall.immigrantSource.moneyScore, wall.score);
+	}
+
+	[Fact]
+	public void ufoFiresAtTheUsBallAndItsKillCounts()
+	{
+		openWall();
+		press(KeyCode.S);
+		var ufo = SombreroUFO.list[0];
+		ufo.transform.position = Quaternion.Euler(10, 0, 0) * Vector3.up * 54;
+		seconds(1.5f);
+		Assert.True(ufo.deathRay.enabled);
+		Assert.Equal(1f - ufo.shootDamage / wall.wallHpMax, bar, 4);
+		ufo.damage(new DamageData { damage = ufo.hpMax });
+		seconds(2.5f);
+		Assert.Empty(SombreroUFO.list);
+		Assert.Equal(1, TempData.current.crisisFixedRecord);
+	}
+
+	[Fact]
+	public void cannonTacoHurtsWhatIsWithinItsRadius()
+	{
+		openWall();
+		var far = walker();
+		press(KeyCode.F);
+		var cannon = find<MexicanCannon>();
+		cannon.transform.position = Quaternion.Euler(10, 0, 0) * Vector3.up * 60;
+		frames(1);
+		cannon.onShoot();
+		seconds(2.5f);
+		Assert.Equal(1f - cannon.tacoSource.damage.damage / wall.wallHpMax, bar, 4);
+		Assert.Equal(1f, far.hp);
+	}
+
+	[Fact]
+	public void usBallShootsAWalkerInRangeOnItsShootEvent()
+	{
+		openWall();
+		var ball = walker();
+		ball.transform.position = Quaternion.Euler(20, 0, 0) * Vector3.up * 60;
+		frames(1);
+		wall.us.OnAnimationMessage("shoot");
+		Assert.Equal(1f - wall.us.gunDamage.damage * 1.5f, ball.hp, 4);
+	}
+}
