@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 // The scene table: for each scene name the game loads, the root objects that scene held, built with
 // EngineHost.Build, with the values the scene set. Missing art stays a blank placeholder.
@@ -93,8 +94,61 @@ public static class Scenes
 		return EngineHost.Build<NewsPanelV2>("news", n => n.url = newsUrl);
 	}
 
+	// A template the scene keeps switched off: a child of parent, made inactive before T is added.
+	static T inactive<T>(Component parent, string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.SetParent(parent.transform, false);
+		var c = go.AddComponent<T>();
+		EngineHost.Fill(c);
+		return c;
+	}
+
 	static void main()
 	{
+		var cam = camera(new Vector3(0, 0, -200));
+		EngineHost.Build<MainGameController>("main", m => {
+			m.gameID = "main";
+			m.planet = EngineHost.Build<Planet>("planet", p => p.radius = 60);
+			m.camera = cam.gameObject.AddComponent<CameraController>();
+			m.gameSetting = Resources.Load<MainGameSetting>("setting/main");
+			m.crisises = Resources.LoadAll<CrisisData>("crisis");
+			m.tutorLibrary = new MainGameController.TutorLibrary { tutorCrisis = Resources.Load<CrisisData>("crisis/warmonger") };
+			m.upperPanel = EngineHost.Build<UpperPanel>("upper panel", u => {
+				u.leftBall = upperBall("left ball", true);
+				u.rightBall = upperBall("right ball", false);
+			});
+			m.npcSpeak = EngineHost.Build<NpcSpeakSystem>("npc speak", n => n.bubbleSource = inactive<CountryOnEarthTextBubble>(n, "bubble"));
+			var drag = EngineHost.Build<EventTrigger>("drag area");
+			var dragC = new EventTrigger.TriggerEvent();
+			dragC.AddListener(m.OnEarthDrag);
+			drag.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.Drag, callback = dragC });
+			m.commonLibrary = new GameController.CommonLibrary {
+				dragArea = drag,
+				countrySource = Resources.Load<CountryBall>("Prefabs/CountryBall"),
+				pausePanel = inactive<PausePanel>(m, "pause"),
+				gameOver = inactive<GameOverScreen>(m, "game over"),
+				bottomWeaponPanel = EngineHost.Build<BottomWeaponPanel>("weapon bar", b => {
+					b.sourceButton = inactive<BottomWeaponButton>(b, "weapon button");
+					b.sourceButton.gameObject.AddComponent<RectTransform>();
+				}),
+			};
+		});
+		EngineHost.Build<CoinSpawnModule>("coins", c => {
+			c.coinTime = 20;
+			c.coinSource = Resources.Load<GameObject>("Prefabs/Coin");
+			c.piggySource = Resources.Load<GameObject>("Prefabs/Piggy");
+		});
+	}
+
+	static UpperPanelCountryBall upperBall(string name, bool isPlayer)
+	{
+		return EngineHost.Build<UpperPanelCountryBall>(name, b => {
+			b.gameObject.AddComponent<Animation>();
+			b.isPlayer = isPlayer;
+			b.animations = new UpperPanelCountryBall.Animations { idleAnimations = new[] { blank<AnimationClip>("idle") } };
+		});
 	}
 
 	static void wallOpening()
