@@ -296,6 +296,7 @@ public class GameController : MonoBehaviour
 
         TempData.current.scoreRecord = score;
         TempData.current.timeRecord = gameTimer;
+        TempData.current.worldPeaceTimeRecord = worldPeaceTimer;
 
         // timeScale is 0 below, so waits use real time instead of WaitForSeconds: 1 second pause,
         // then 3 seconds of message.

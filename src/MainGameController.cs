@@ -84,8 +84,8 @@ public class MainGameController : GameController {
 
     /// <summary>
     /// Shows every line of a text list in turn, timePerLine seconds each. The last line is shown
-    /// with no duration and is not waited on, so it stays up until the next text replaces it. An
-    /// empty list shows nothing.
+    /// with no duration, so for the bubble's default duration, and is not waited on. An empty list
+    /// shows nothing.
     /// </summary>
     IEnumerator startTutorSpeak(string key, float timePerLine = 7) {
         var textList = TextManager.general.GetList(key);

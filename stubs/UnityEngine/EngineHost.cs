@@ -176,6 +176,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // Leaving play: the game's OnDisable runs, so its static registries let go of the old objects.
+            foreach (var mb in behaviours.ToArray()) if (!mb.destroyed) mb.Disable();
             foreach (var go in objects)
             {
                 go.destroyed = true;
