@@ -69,13 +69,41 @@ public static class Scenes
 
 	static MenuAvatarController menuAvatar(MainMenuController hub)
 	{
-		return EngineHost.Build<MenuAvatarController>("avatar", a => a.main = hub);
+		return EngineHost.Build<MenuAvatarController>("avatar", a => {
+			a.main = hub;
+			// A 300x200 panel of 50x50 button cells: 4 x 2 a page.
+			part(a, "buttonsPanel").AddComponent<RectTransform>().sizeDelta = new Vector2(300, 200);
+			var cell = part(a, "buttonSource");
+			cell.AddComponent<RectTransform>().sizeDelta = new Vector2(50, 50);
+			cell.AddComponent<UnityEngine.UI.Button>();
+			part(a, "unitedNations").AddComponent<Animation>();
+		});
+	}
+
+	// A child that Fill then completes with the field's component.
+	static GameObject part(Component root, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(root.transform, false);
+		return go;
 	}
 
 	static MenuShopController menuShop(MainMenuController hub)
 	{
-		EngineHost.Build<Purchaser>("purchaser");
-		return EngineHost.Build<MenuShopController>("shop", s => s.main = hub);
+		var purchaser = EngineHost.Build<Purchaser>("purchaser");
+		return EngineHost.Build<MenuShopController>("shop", s => {
+			s.main = hub;
+			s.purchaser = purchaser;
+			// Profile cells are UI, the drop runs between two points, the paid buttons have an Image to
+			// grey, the hat dummy an Animation, and the price labels hold "$$$".
+			part(s, "countryBall").AddComponent<RectTransform>();
+			s.countrySpawnPoints = new[] { part(s, "spawn in").transform, part(s, "spawn drop").transform };
+			part(s, "dummySource").AddComponent<Animation>();
+			part(s, "unlockButton").AddComponent<UnityEngine.UI.Image>();
+			part(s, "beerButton").AddComponent<UnityEngine.UI.Image>();
+			part(s, "unlockText").AddComponent<UnityEngine.UI.Text>().text = "$$$";
+			part(s, "beerText").AddComponent<UnityEngine.UI.Text>().text = "$$$";
+		});
 	}
 
 	static MenuComicController menuComic(MainMenuController hub)
