@@ -126,7 +126,7 @@ public class MainData : MonoBehaviour {
 		string key = PlayerPrefs.GetString("avatarCountry", "poland");
 		avatarCountry = countrySearchList[key];
 		key = PlayerPrefs.GetString("avatarDecoration", string.Empty);
-		avatarDecoration = decorationList.Find(obj=>key==obj.name);
+		avatarDecoration = decorationAllList.Find(obj=>key==obj.name);
 	}
 
 	public static void saveSelectedAvatar(){

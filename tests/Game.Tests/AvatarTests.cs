@@ -32,12 +32,12 @@ public class AvatarTests : GameTest
 	[Fact]
 	public void pickedCountryAndHatAreShownAndSavedOnLeaving()
 	{
-		var crown = Resources.Load<ObjectData>("decoration/crown");
-		crown.additions = new[] { new ObjectData.Addition { joint = CountryBallBase.Joint.Top, model = new GameObject("crown model") } };
+		var halo = Resources.Load<ObjectData>("decoration_out/halo");
+		halo.additions = new[] { new ObjectData.Addition { joint = CountryBallBase.Joint.Top, model = new GameObject("halo model") } };
 		openPage();
 		var germany = MainData.countrySearchList["germany"];
 		MainData.unlockCountry(germany);
-		MainData.unlockDecoration(crown);
+		MainData.unlockDecoration(halo);
 		search("GERM");
 		cells[0].GetComponent<Button>().onClick.Invoke();
 		seconds(1.5f);
@@ -45,18 +45,18 @@ public class AvatarTests : GameTest
 		Assert.Equal("Germany", page.countrLabel.text);
 
 		page.onModeTap();
-		search("Crown");
+		search("Halo");
 		Assert.Equal(2, cells.Length);
 		cells[1].GetComponent<Button>().onClick.Invoke();
 		hub.onBackTap();
 		var ball = hub.avatars[0];
 		Assert.Equal(germany, ball.getCountry());
 		Assert.Equal(germany.getTexture(), ball.getFlagMaterial().mainTexture);
-		Assert.Single(ball.getJoint(CountryBallBase.Joint.Top).Cast<Transform>(), t => t.name == "crown model(Clone)");
+		Assert.Single(ball.getJoint(CountryBallBase.Joint.Top).Cast<Transform>(), t => t.name == "halo model(Clone)");
 
 		init();
 		Assert.Equal(germany, MainData.avatarCountry);
-		Assert.Equal(crown, MainData.avatarDecoration);
+		Assert.Equal(halo, MainData.avatarDecoration);
 	}
 
 	[Fact]
