@@ -35,8 +35,10 @@ public static class Program
 		}
 	}
 
-	// Nothing draws here, so the screen is told in the console: the active scene and each text shown that changed.
+	// Nothing draws or plays here, so the screen is told in the console: the active scene, the music
+	// that starts and each text shown that changed.
 	static string scene;
+	static readonly HashSet<AudioSource> playing = new HashSet<AudioSource>();
 	static readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
 
 	static void show()
@@ -45,6 +47,11 @@ public static class Program
 		{
 			scene = SceneManager.GetActiveScene().name;
 			Console.WriteLine("[scene] " + scene);
+		}
+		foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+		{
+			if (source.loop && source.isPlaying && source.clip != null && playing.Add(source))
+				Console.WriteLine("[music] " + source.clip.name);
 		}
 		foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
 		{
