@@ -44,8 +44,8 @@ public class BombVest : MonoBehaviour
             spoken = true;
         }
 
-        // Nothing resets the timer and the component is not removed here, so the blast branch runs
-        // on every frame after the timeout for as long as this component stays.
+        // The vest goes off once: Update stops here while the vest waits to be removed with its
+        // crisis.
         if (timer > waitTime)
         {
 
@@ -65,6 +65,7 @@ public class BombVest : MonoBehaviour
             sender.die();
             GameController.instance.changeHappiness(-happiness);
             Destroy(GetComponentInParent<RepulsiveObject>());
+            enabled = false;
         }
     }
 }

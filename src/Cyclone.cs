@@ -99,11 +99,11 @@ public class Cyclone : MonoBehaviour, IHittable {
 			return;
 		}
 		RepulsiveObject repulsive = GetComponentInChildren<RepulsiveObject>();
-		repulsive.hp -= damageData.damage;
+		repulsive.damage(damageData.damage);
 
 		FlashEffect.create(centerArea.gameObject, 0.5f);
 
-		if (repulsive.hp < 0) {
+		if (repulsive.hp <= 0) {
 			GameController.unregisterCrisis(this);
 			dead = true;
 
