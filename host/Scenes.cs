@@ -127,6 +127,7 @@ public static class Scenes
 			m.commonLibrary = new GameController.CommonLibrary {
 				dragArea = drag,
 				countrySource = Resources.Load<CountryBall>("Prefabs/CountryBall"),
+				globalSound = Resources.Load<GlobalSoundData>("sound/global"),
 				pausePanel = inactive<PausePanel>(m, "pause"),
 				gameOver = inactive<GameOverScreen>(m, "game over"),
 				bottomWeaponPanel = EngineHost.Build<BottomWeaponPanel>("weapon bar", b => {

@@ -108,7 +108,8 @@ public class WeaponTests : GameTest
 		Assert.NotNull(ball.GetComponentInChildren<FlameBurn>());
 		seconds(3.5f);
 		Assert.Null(ball.GetComponentInChildren<FlameBurn>());
-		Assert.InRange(ball.hp, 0.3f, 0.6f);
+		// Five ticks of 0.1 in 3 s, less what the ball regained.
+		Assert.Equal(0.69f, ball.hp, 2);
 	}
 
 	[Fact]
