@@ -72,8 +72,7 @@ public class WeaponTests : GameTest
 		game.commonLibrary.dragArea.OnPointerUp(at(ballCenter));
 		int shots = TempData.current.minigunRecord;
 		Assert.InRange(shots, 4, 5);
-		float hp = ball.hp;
-		Assert.True(hp < 1 - shots * 0.09f);
+		Assert.True(ball.hp < 1 - shots * 0.09f);
 		seconds(0.5f);
 		Assert.Equal(shots, TempData.current.minigunRecord);
 	}
@@ -87,14 +86,21 @@ public class WeaponTests : GameTest
 		Assert.Equal("doShock", ball.test);
 		int hits = TempData.current.taserRecord;
 		Assert.True(hits >= 1);
-		Assert.Contains(game.commonLibrary.upperTextBubble.text.text, System.IO.File.ReadAllText(Application.streamingAssetsPath + "/weapon/taser.txt"));
 		tap();
 		Assert.Equal(hits, TempData.current.taserRecord);
 		Assert.True(taser.getProgress() < 1);
 		seconds(2.1f);
 		Assert.True(taser.getProgress() >= 1);
-		tap();
-		Assert.True(TempData.current.taserRecord > hits);
+		// The voice lines, the avatar's own among them, come from the taser's pack (the round kept happy).
+		var shown = new System.Collections.Generic.HashSet<string>();
+		for (int i = 0; i < 20; i++, seconds(2.1f))
+		{
+			game.happiness = 1;
+			tap();
+			shown.Add(game.commonLibrary.upperTextBubble.text.text);
+		}
+		Assert.True(TempData.current.taserRecord >= hits + 20);
+		Assert.Contains("Poland feels the spark.", shown);
 	}
 
 	[Fact]
@@ -116,8 +122,10 @@ public class WeaponTests : GameTest
 	public void boomerangOrbitsWhileHeldHitsWhatItMeetsAndReturns()
 	{
 		var boomerang = play<BoomerangSystem>("boomerang");
-		var hold = at(ballCenter);
+		PointerEventData hold = at(ballCenter), second = at(ballCenter);
 		game.commonLibrary.dragArea.OnPointerDown(hold);
+		game.commonLibrary.dragArea.OnPointerDown(second);
+		game.commonLibrary.dragArea.OnPointerUp(second);
 		seconds(1.5f);
 		Assert.Equal(game.planet.radius + 5, boomerang.boomerang.position.magnitude, 1);
 		boomerang.OnCollisionEnter(new Collision { gameObject = ball.gameObject, contacts = new[] { new ContactPoint { point = ballCenter } } });
@@ -153,13 +161,19 @@ public class WeaponTests : GameTest
 		Assert.True(Vector3.Distance(trooper.transform.position, ball.transform.position) < 5);
 		seconds(1);
 		Assert.True(ball.hp < 0.9f);
+		// Past maxTroopers the longest-serving one walks to the tapped point.
+		var point = Quaternion.Euler(0, 30, 0) * new Vector3(0, 0, -game.planet.radius);
+		for (int i = 0; i < 3; i++) game.commonLibrary.dragArea.OnPointerClick(at(point));
+		Assert.Equal(3, Object.FindObjectsOfType<TrooperCountryBall>().Length);
+		seconds(2);
+		Assert.True(Vector3.Distance(trooper.transform.position, point) < 1);
 	}
 
 	[Fact]
 	public void batteryRaisesDamageWhileEnabledWithoutBeingSelected()
 	{
 		var battery = play<BatteryEmpowerSystem>("tap,battery");
-		game.commonLibrary.bottomWeaponPanel.getButtonList()[1].OnPointerClick(at(ballCenter));
+		game.commonLibrary.bottomWeaponPanel.getButtonList()[1].OnPointerClick(new PointerEventData(null));
 		Assert.True(find<TapSystem>().isActiviated());
 		tap();
 		Assert.Equal(0.7f, ball.hp, 2);
@@ -177,6 +191,7 @@ public class WeaponTests : GameTest
 		Object.Instantiate(source, new Vector3(3, 3, -61), Quaternion.identity);
 		frames(1);
 		Assert.Equal(1, TempData.current.coinRecord);
+		Assert.True(magnet.getProgress() < 0.1f);
 		seconds(4.5f);
 		Assert.Equal(1, TempData.current.coinRecord);
 		seconds(1);
