@@ -177,13 +177,36 @@ public static class Scenes
 		return c;
 	}
 
+	// What every game scene holds around its controller: the planet, the camera's drag control, the
+	// speech bubbles, the drag area and the HUD templates kept switched off.
+	public static void game(GameController g, string id, Camera cam, float radius)
+	{
+		g.gameID = id;
+		g.planet = EngineHost.Build<Planet>("planet", p => p.radius = radius);
+		g.camera = cam.gameObject.AddComponent<CameraController>();
+		g.npcSpeak = EngineHost.Build<NpcSpeakSystem>("npc speak", n => n.bubbleSource = inactive<CountryOnEarthTextBubble>(n, "bubble"));
+		var drag = EngineHost.Build<EventTrigger>("drag area");
+		var onDrag = new EventTrigger.TriggerEvent();
+		onDrag.AddListener(g.OnEarthDrag);
+		drag.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.Drag, callback = onDrag });
+		g.commonLibrary = new GameController.CommonLibrary {
+			dragArea = drag,
+			countrySource = Resources.Load<CountryBall>("Prefabs/CountryBall"),
+			globalSound = Resources.Load<GlobalSoundData>("sound/global"),
+			pausePanel = inactive<PausePanel>(g, "pause"),
+			gameOver = inactive<GameOverScreen>(g, "game over"),
+			bottomWeaponPanel = EngineHost.Build<BottomWeaponPanel>("weapon bar", b => {
+				b.sourceButton = inactive<BottomWeaponButton>(b, "weapon button");
+				b.sourceButton.gameObject.AddComponent<RectTransform>();
+			}),
+		};
+	}
+
 	static void main()
 	{
 		var cam = camera(new Vector3(0, 0, -200));
 		EngineHost.Build<MainGameController>("main", m => {
-			m.gameID = "main";
-			m.planet = EngineHost.Build<Planet>("planet", p => p.radius = 60);
-			m.camera = cam.gameObject.AddComponent<CameraController>();
+			game(m, "main", cam, 60);
 			m.gameSetting = Resources.Load<MainGameSetting>("setting/main");
 			m.crisises = Resources.LoadAll<CrisisData>("crisis");
 			m.tutorLibrary = new MainGameController.TutorLibrary { tutorCrisis = Resources.Load<CrisisData>("crisis/warmonger") };
@@ -191,22 +214,6 @@ public static class Scenes
 				u.leftBall = upperBall("left ball", true);
 				u.rightBall = upperBall("right ball", false);
 			});
-			m.npcSpeak = EngineHost.Build<NpcSpeakSystem>("npc speak", n => n.bubbleSource = inactive<CountryOnEarthTextBubble>(n, "bubble"));
-			var drag = EngineHost.Build<EventTrigger>("drag area");
-			var dragC = new EventTrigger.TriggerEvent();
-			dragC.AddListener(m.OnEarthDrag);
-			drag.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.Drag, callback = dragC });
-			m.commonLibrary = new GameController.CommonLibrary {
-				dragArea = drag,
-				countrySource = Resources.Load<CountryBall>("Prefabs/CountryBall"),
-				globalSound = Resources.Load<GlobalSoundData>("sound/global"),
-				pausePanel = inactive<PausePanel>(m, "pause"),
-				gameOver = inactive<GameOverScreen>(m, "game over"),
-				bottomWeaponPanel = EngineHost.Build<BottomWeaponPanel>("weapon bar", b => {
-					b.sourceButton = inactive<BottomWeaponButton>(b, "weapon button");
-					b.sourceButton.gameObject.AddComponent<RectTransform>();
-				}),
-			};
 		});
 		EngineHost.Build<CoinSpawnModule>("coins", c => {
 			c.coinTime = 20;
@@ -243,29 +250,12 @@ public static class Scenes
 
 	static void wall()
 	{
-		// A template the scene keeps switched off, so it does not run.
-		T off<T>(Component parent, string name) where T : Component
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			go.transform.SetParent(parent.transform, false);
-			var c = go.AddComponent<T>();
-			EngineHost.Fill(c);
-			return c;
-		}
-		UpperPanelCountryBall ball(string name, bool isPlayer) => EngineHost.Build<UpperPanelCountryBall>(name, b => {
-			b.gameObject.AddComponent<Animation>();
-			b.isPlayer = isPlayer;
-			b.animations = new UpperPanelCountryBall.Animations { idleAnimations = new[] { blank<AnimationClip>("idle") } };
-		});
 		AnimationCurve curve(float start, float end) => new AnimationCurve(new Keyframe(0, start), new Keyframe(1, end));
 
 		const float radius = 60;
 		var cam = camera(new Vector3(0, 160, -120));
 		EngineHost.Build<WallGameController>("wall", w => {
-			w.gameID = "wall";
-			w.planet = EngineHost.Build<Planet>("planet", p => p.radius = radius);
-			w.camera = cam.gameObject.AddComponent<CameraController>();
+			game(w, "wall", cam, radius);
 			w.us = EngineHost.Build<WalledUSABall>("us", u => {
 				u.main = w;
 				u.transform.position = Vector3.up * radius;
@@ -293,16 +283,9 @@ public static class Scenes
 				cannonSpawnCurce = curve(0.1f, 0.3f),
 			};
 			w.upperPanel = EngineHost.Build<UpperPanel>("upper panel", u => {
-				u.leftBall = ball("left ball", true);
-				u.rightBall = ball("right ball", false);
+				u.leftBall = upperBall("left ball", true);
+				u.rightBall = upperBall("right ball", false);
 			});
-			w.npcSpeak = EngineHost.Build<NpcSpeakSystem>("npc speak", n => n.bubbleSource = off<CountryOnEarthTextBubble>(n, "bubble"));
-			w.commonLibrary = new GameController.CommonLibrary {
-				countrySource = Resources.Load<CountryBall>("Prefabs/CountryBall"),
-				pausePanel = off<PausePanel>(w, "pause"),
-				gameOver = off<GameOverScreen>(w, "game over"),
-				bottomWeaponPanel = EngineHost.Build<BottomWeaponPanel>("weapon bar", b => b.sourceButton = off<BottomWeaponButton>(b, "weapon button")),
-			};
 		});
 		EngineHost.Build<WallGameExtraDeco>("sun");
 		EngineHost.Build<BrickBuild>("bricks", b => b.transform.position = Vector3.up * radius);
@@ -320,41 +303,22 @@ public static class Scenes
 
 	static void emu()
 	{
-		// A template the scene keeps switched off, so it does not run.
-		T off<T>(Component parent, string name) where T : Component
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			go.transform.SetParent(parent.transform, false);
-			var c = go.AddComponent<T>();
-			EngineHost.Fill(c);
-			return c;
-		}
-		UpperPanelCountryBall ball(string name, bool isPlayer) => EngineHost.Build<UpperPanelCountryBall>(name, b => {
-			b.gameObject.AddComponent<Animation>();
-			b.isPlayer = isPlayer;
-			b.animations = new UpperPanelCountryBall.Animations { idleAnimations = new[] { blank<AnimationClip>("idle") } };
-		});
-
 		const float radius = 60;
 		var cam = camera(new Vector3(0, 0, -200));
 		// Five farms around the planet; the round keeps three of them.
 		var farmDirections = new[] { new Vector3(0, 0, -1), new Vector3(1, 0.5f, -1), new Vector3(-1, 0.5f, -1), new Vector3(0, 1, 0), new Vector3(0, -1, -0.5f) };
 		EngineHost.Build<EmuGameController>("emu", e => {
-			e.gameID = "emu";
-			e.planet = EngineHost.Build<Planet>("planet", p => p.radius = radius);
-			e.camera = cam.gameObject.AddComponent<CameraController>();
+			game(e, "emu", cam, radius);
 			e.availableFarms = Array.ConvertAll(farmDirections, d => EngineHost.Build<FarmArea>("farm", f => {
 				f.transform.position = d.normalized * radius;
 				f.radius = 10;
 			}));
 			e.emuNestSource = Resources.Load<EmuNest>("emu/nest");
-			// The weapons that are not written yet join by their asset path.
-			e.prefabWeapons = Array.FindAll(Array.ConvertAll(new[] { "tap", "minigun", "drone", "troopers" }, n => Resources.Load<PlayerWeaponData>("weapon/" + n)), w => w != null);
+			e.prefabWeapons = Array.ConvertAll(new[] { "tap", "minigun", "drone", "troopers" }, n => Resources.Load<PlayerWeaponData>("weapon/" + n));
 			e.emuSound = new[] { blank<AudioClip>("emu") };
 			e.upperPanel = EngineHost.Build<EmuUpperPanel>("upper panel", u => {
-				u.leftBall = ball("left ball", false);
-				u.rightBall = ball("right ball", true);
+				u.leftBall = upperBall("left ball", false);
+				u.rightBall = upperBall("right ball", true);
 				u.australia = Resources.Load<CountryData>("country/australia");
 				u.wheatBars = new EmuUpperPanel.WheatBar[3];
 				u.crosses = new UnityEngine.UI.Graphic[3];
@@ -364,18 +328,6 @@ public static class Scenes
 					u.crosses[i] = EngineHost.Build<UnityEngine.UI.Image>("cross");
 				}
 			});
-			e.npcSpeak = EngineHost.Build<NpcSpeakSystem>("npc speak", n => n.bubbleSource = off<CountryOnEarthTextBubble>(n, "bubble"));
-			var drag = EngineHost.Build<EventTrigger>("drag area");
-			var dragC = new EventTrigger.TriggerEvent();
-			dragC.AddListener(e.OnEarthDrag);
-			drag.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.Drag, callback = dragC });
-			e.commonLibrary = new GameController.CommonLibrary {
-				dragArea = drag,
-				countrySource = Resources.Load<CountryBall>("Prefabs/CountryBall"),
-				pausePanel = off<PausePanel>(e, "pause"),
-				gameOver = off<GameOverScreen>(e, "game over"),
-				bottomWeaponPanel = EngineHost.Build<BottomWeaponPanel>("weapon bar", b => b.sourceButton = off<BottomWeaponButton>(b, "weapon button")),
-			};
 		});
 	}
 
