@@ -222,7 +222,7 @@ public static class Scenes
 		});
 	}
 
-	static UpperPanelCountryBall upperBall(string name, bool isPlayer)
+	public static UpperPanelCountryBall upperBall(string name, bool isPlayer)
 	{
 		return EngineHost.Build<UpperPanelCountryBall>(name, b => {
 			b.gameObject.AddComponent<Animation>();

@@ -2,9 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
-// J27 opening helper, J89 ending tester, J96 poster tool, J101 language, J103 seasonal decorations.
+// J27 opening helper, J89 ending tester, J90 sandbox, J96 poster tool, J101 language, J103 seasonal decorations.
 public class ToolTests : GameTest
 {
 	[Fact]
@@ -94,5 +95,35 @@ public class ToolTests : GameTest
 		var png = File.ReadAllBytes(Path.Combine(saveDir, "whereMerica.png"));
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
 		Assert.Equal(2048, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
+	}
+
+	[Fact]
+	public void sandboxSpawnsTheCrisisOfEachButtonAndSpacePauses()
+	{
+		init();
+		var cam = Scenes.camera(new Vector3(0, 0, -200));
+		EngineHost.Build<TestGameController>("sandbox", t => {
+			Scenes.game(t, "test", cam, 60);
+			t.gameSetting = Resources.Load<MainGameSetting>("setting/main");
+			t.upperPanel = EngineHost.Build<UpperPanel>("upper panel", u => {
+				u.leftBall = Scenes.upperBall("left ball", true);
+				u.rightBall = Scenes.upperBall("right ball", false);
+			});
+			t.uiLibrary = new TestGameController.UILibrary { crisisButton = EngineHost.Build<Button>("crisis button", b => b.gameObject.AddComponent<Text>()) };
+		});
+		frames(2);
+		var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == "crisis button(Clone)").ToArray();
+		Assert.Equal(Resources.LoadAll<CrisisData>("crisis").Select(c => c.name).OrderBy(n => n), buttons.Select(b => b.GetComponent<Text>().text).OrderBy(n => n));
+		Assert.Empty(RepulsiveObject.list);
+		buttons.First(b => b.GetComponent<Text>().text == "cyclone").onClick.Invoke();
+		frames(1);
+		Assert.Single(RepulsiveObject.list, r => r.data.name == "cyclone");
+
+		EngineHost.keysDown.Add(KeyCode.Space);
+		frames(1);
+		Assert.Equal(0, Time.timeScale);
+		EngineHost.keysDown.Add(KeyCode.Space);
+		frames(1);
+		Assert.Equal(1, Time.timeScale);
 	}
 }
