@@ -27,12 +27,14 @@ public class TextManager {
         yield return null;
         endings = TextPack.LoadFromStreamingFolder("endings.txt");
         yield return null;
+        // Dictionary.Add throws if a weapon and a crisis share a name.
+        dict.Clear();
         foreach (var data in MainData.weaponList) {
-            dict[data.name] = TextPack.LoadFromStreamingFolder("weapon/" + data.name + ".txt");
+            dict.Add(data.name, TextPack.LoadFromStreamingFolder("weapon/" + data.name + ".txt"));
         }
         foreach (CrisisData data in Resources.LoadAll<CrisisData>("crisis"))
         {
-            dict[data.name] = TextPack.LoadFromStreamingFolder("crisis/" + data.name + ".txt");
+            dict.Add(data.name, TextPack.LoadFromStreamingFolder("crisis/" + data.name + ".txt"));
         }
         Debug.Log("init done");
     }
