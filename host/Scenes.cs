@@ -210,10 +210,7 @@ public static class Scenes
 			m.gameSetting = Resources.Load<MainGameSetting>("setting/main");
 			m.crisises = Resources.LoadAll<CrisisData>("crisis");
 			m.tutorLibrary = new MainGameController.TutorLibrary { tutorCrisis = Resources.Load<CrisisData>("crisis/warmonger") };
-			m.upperPanel = EngineHost.Build<UpperPanel>("upper panel", u => {
-				u.leftBall = upperBall("left ball", true);
-				u.rightBall = upperBall("right ball", false);
-			});
+			m.upperPanel = upperPanel();
 		});
 		EngineHost.Build<CoinSpawnModule>("coins", c => {
 			c.coinTime = 20;
@@ -222,7 +219,15 @@ public static class Scenes
 		});
 	}
 
-	public static UpperPanelCountryBall upperBall(string name, bool isPlayer)
+	public static UpperPanel upperPanel()
+	{
+		return EngineHost.Build<UpperPanel>("upper panel", u => {
+			u.leftBall = upperBall("left ball", true);
+			u.rightBall = upperBall("right ball", false);
+		});
+	}
+
+	static UpperPanelCountryBall upperBall(string name, bool isPlayer)
 	{
 		return EngineHost.Build<UpperPanelCountryBall>(name, b => {
 			b.gameObject.AddComponent<Animation>();
@@ -282,10 +287,7 @@ public static class Scenes
 				ufoSpawnCurce = curve(0.1f, 0.3f),
 				cannonSpawnCurce = curve(0.1f, 0.3f),
 			};
-			w.upperPanel = EngineHost.Build<UpperPanel>("upper panel", u => {
-				u.leftBall = upperBall("left ball", true);
-				u.rightBall = upperBall("right ball", false);
-			});
+			w.upperPanel = upperPanel();
 		});
 		EngineHost.Build<WallGameExtraDeco>("sun");
 		EngineHost.Build<BrickBuild>("bricks", b => b.transform.position = Vector3.up * radius);

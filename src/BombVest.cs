@@ -44,8 +44,6 @@ public class BombVest : MonoBehaviour
             spoken = true;
         }
 
-        // The vest goes off once: Update stops here while the vest waits to be removed with its
-        // crisis.
         if (timer > waitTime)
         {
 

@@ -37,15 +37,8 @@ public class MainMenuController : MonoBehaviour
 		// The mode openings replayed from the gallery come back here by a plain load.
 		MainData.gameoverPreview = false;
 		MusicSoundController.playMusic(music);
-
-		foreach (var ball in avatars)
-		{
-			ball.removeObject();
-			ball.renderer.sharedMesh = avatar.defaultBallModel;
-
-			ball.setCountry(MainData.avatarCountry);
-			ball.setObject(MainData.avatarDecoration);
-		}
+		// Dresses the avatar balls as the saved avatar.
+		avatar.onTapOut();
 
 		settings.gameObject.SetActive(false);
 		avatar.gameObject.SetActive(false);

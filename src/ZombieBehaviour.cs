@@ -64,7 +64,7 @@ public class ZombieBehaviour : AdditionalAI, IHitFilter
                     }
                 );
 
-            return ball.StartCoroutine(doChase(ball, (CountryBall)list[0][0]));
+            return ball.StartCoroutine(doChase(ball, innocentList[0]));
         }
 
         return ball.StartCoroutine(doIdle(ball));

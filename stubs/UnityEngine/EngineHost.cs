@@ -16,9 +16,8 @@ namespace UnityEngine
         public static string version = "1.0";
         public static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 
-        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
-        public static readonly HashSet<int> mouseDown = new HashSet<int>(), mouseHeld = new HashSet<int>(), mouseUp = new HashSet<int>();
-        public static Vector3 mousePosition;
+        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        public static readonly HashSet<int> mouseDown = new HashSet<int>();
         public static int touchCount;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -163,9 +162,7 @@ namespace UnityEngine
             objects.RemoveAll(o => o.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
             keysDown.Clear();
-            keysUp.Clear();
             mouseDown.Clear();
-            mouseUp.Clear();
         }
 
         static void Message(string name)
@@ -193,9 +190,8 @@ namespace UnityEngine
             Time.dt = Time.udt = Time.t = Time.ut = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
-            keysDown.Clear(); keysHeld.Clear(); keysUp.Clear();
-            mouseDown.Clear(); mouseHeld.Clear(); mouseUp.Clear();
-            mousePosition = Vector3.zero;
+            keysDown.Clear();
+            mouseDown.Clear();
             touchCount = 0;
             PlayerPrefs.Forget();
             Resources.Clear();

@@ -12,12 +12,6 @@ public class EmuTests : GameTest
 
 	void openEmu()
 	{
-		// Reset drops the old objects without OnDisable, so the registries are emptied here.
-		EmuEntity.list.Clear();
-		Emulk.list.Clear();
-		FarmArea.list.Clear();
-		CountryBall.list.Clear();
-		Ally.list.Clear();
 		init();
 		SceneManager.LoadScene("emu");
 		frames(1);

@@ -5,7 +5,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// J28-J33: the game scenes' shared core, driven in the "main" scene.
+// J28-J33: the game scenes' shared core, driven in the "main" scene (a tap on a ball, J30, is
+// WeaponTests.tapHitsTheBallUnderTheFingerButNotADrag).
 public class GameCoreTests : GameTest
 {
 	public static MainGameController loadMain(bool skipTutor = true)
@@ -72,16 +73,6 @@ public class GameCoreTests : GameTest
 		buttons[2].OnPointerClick(null);
 		Assert.False(buttons[2].target.isActiviated());
 		Assert.True(buttons[1].target.isActiviated());
-	}
-
-	[Fact]
-	public void tapDamagesTheBallUnderIt()
-	{
-		loadMain();
-		var ball = frontBall();
-		tap(ball);
-		Assert.Equal(0.75f, ball.hp, 3);
-		Assert.Equal(1, TempData.current.tapRecord);
 	}
 
 	[Fact]

@@ -105,10 +105,7 @@ public class ToolTests : GameTest
 		EngineHost.Build<TestGameController>("sandbox", t => {
 			Scenes.game(t, "test", cam, 60);
 			t.gameSetting = Resources.Load<MainGameSetting>("setting/main");
-			t.upperPanel = EngineHost.Build<UpperPanel>("upper panel", u => {
-				u.leftBall = Scenes.upperBall("left ball", true);
-				u.rightBall = Scenes.upperBall("right ball", false);
-			});
+			t.upperPanel = Scenes.upperPanel();
 			t.uiLibrary = new TestGameController.UILibrary { crisisButton = EngineHost.Build<Button>("crisis button", b => b.gameObject.AddComponent<Text>()) };
 		});
 		frames(2);

@@ -12,11 +12,6 @@ public class WallTests : GameTest
 
 	void openWall()
 	{
-		// Reset drops the old objects without OnDisable, so the registries are emptied here.
-		ImmigrantBehaviour.list.Clear();
-		SombreroUFO.list.Clear();
-		Ally.list.Clear();
-		CountryBall.list.Clear();
 		init();
 		SceneManager.LoadScene("wall");
 		frames(1);

@@ -11,7 +11,6 @@ namespace UnityEngine
         public Transform transform => go.tr;
         public string tag { get => go.tag; set => go.tag = value; }
 
-        public bool CompareTag(string tag) => go.tag == tag;
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponent<T>() => go.GetComponent<T>();
         public T[] GetComponents<T>() => go.GetComponents<T>();

@@ -34,7 +34,6 @@ namespace UnityEngine
         internal bool activeChain => active && (tr.parentT is null || tr.parentT.gameObject.activeChain);
         public bool activeInHierarchy => !asset && !destroyed && activeChain;
 
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value)
         {
@@ -179,7 +178,7 @@ namespace UnityEngine
         {
             bool received = false;
             foreach (var c in components.ToArray())
-                if (c is MonoBehaviour mb && mb.Send(methodName, value)) received = true;
+                if (c is MonoBehaviour mb && mb.Call(methodName, value)) received = true;
             if (!received) Debug.LogError("SendMessage: nothing on " + name + " receives " + methodName);
         }
 

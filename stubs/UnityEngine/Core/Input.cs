@@ -12,12 +12,7 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) => EngineHost.keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => EngineHost.keysHeld.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => EngineHost.keysUp.Contains(key);
         public static bool GetMouseButtonDown(int button) => EngineHost.mouseDown.Contains(button);
-        public static bool GetMouseButton(int button) => EngineHost.mouseHeld.Contains(button);
-        public static bool GetMouseButtonUp(int button) => EngineHost.mouseUp.Contains(button);
-        public static Vector3 mousePosition => EngineHost.mousePosition;
         public static int touchCount => EngineHost.touchCount;
     }
 }

@@ -22,24 +22,16 @@ namespace UnityEngine
             return methods[(type, name)] = found;
         }
 
-        // Calls a message if the class declares it; exceptions are logged and the loop goes on.
-        internal void Call(string message, object arg = null)
+        // Calls a message if the class declares it (false when not); exceptions are logged and the loop goes on.
+        internal bool Call(string message, object arg = null)
         {
             var m = FindMethod(GetType(), message);
-            if (m == null) return;
+            if (m == null) return false;
             try
             {
                 var result = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { arg });
                 if (result is IEnumerator routine) StartCoroutine(routine);
             }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-        }
-
-        internal bool Send(string methodName, object value)
-        {
-            var m = FindMethod(GetType(), methodName);
-            if (m == null) return false;
-            try { m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return true;
         }
@@ -85,7 +77,6 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, methodName); }
 
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
 
         public static void print(object message) { Debug.Log(message); }
     }

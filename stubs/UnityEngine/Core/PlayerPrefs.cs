@@ -55,7 +55,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => Prefs.strings.TryGetValue(key, out var v) ? v : defaultValue;
 
         public static bool HasKey(string key) => Prefs.ints.ContainsKey(key) || Prefs.floats.ContainsKey(key) || Prefs.strings.ContainsKey(key);
-        public static void DeleteKey(string key) { Remove(key); Save(); }
 
         public static void DeleteAll()
         {

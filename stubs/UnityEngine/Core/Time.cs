@@ -9,7 +9,6 @@ namespace UnityEngine
         public static float deltaTime => dt;
         public static float unscaledDeltaTime => udt;
         public static float time => t;
-        public static float unscaledTime => ut;
         public static float realtimeSinceStartup => ut;
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;

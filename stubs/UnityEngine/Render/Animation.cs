@@ -7,12 +7,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
     public class AnimationClip : Object
     {
         public float length;
-        public WrapMode wrapMode;
     }
 
     [Serializable]
@@ -43,8 +41,7 @@ namespace UnityEngine
             set => time = value * length;
         }
 
-        // Looping and ClampForever clips play until stopped.
-        internal bool running => enabled && (clip != null && clip.wrapMode >= WrapMode.Loop || time < length);
+        internal bool running => enabled && time < length;
 
         // Playing a state that is already running keeps its time; a finished one starts over.
         internal void Play()
