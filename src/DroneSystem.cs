@@ -56,7 +56,7 @@ public class DroneSystem : PlayerWeapon
             }
             else
             {
-                var talkList = TextManager.GetList(data.name, "common");
+                var talkList = new List<string>(TextManager.GetList(data.name, "common"));
                 var specialList = TextManager.GetList(data.name, MainData.avatarCountry.name);
                 // GetList never returns null, so the specific lines are always merged into the
                 // common ones.

@@ -40,7 +40,7 @@ public class ElectricShock : PlayerWeapon
         }
         else
         {
-            var talkList = TextManager.GetList(data.name, "common");
+            var talkList = new List<string>(TextManager.GetList(data.name, "common"));
             var specialList = TextManager.GetList(data.name, MainData.avatarCountry.name);
             if (specialList != null)
             {

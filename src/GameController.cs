@@ -403,7 +403,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            var textList = TextManager.GetList(listName, "common");
+            var textList = new List<string>(TextManager.GetList(listName, "common"));
             var textList2 = TextManager.GetList(this.name, MainData.avatarCountry.name);
             if (textList2 != null)
                 textList.AddRange(textList2);

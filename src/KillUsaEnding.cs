@@ -145,10 +145,10 @@ public class KillUsaEnding : EndingBase {
             }
             yield return null;
         }
+        MusicSoundController.playMusic(music, true);
         controller.showResult();
         canvasPlayer.gameObject.SetActive(false);
         canvasUK.gameObject.SetActive(false);
-        MusicSoundController.playMusic(music, true);
     }
     private void OnDrawGizmos() {
         int num = 24;

@@ -137,9 +137,10 @@ public class MenuComicController : MonoBehaviour
                                 obj.SetActive(true);
                             }
                         };
-                        // Clearing openingPlayed lets the selfie scene play its opening again in
-                        // preview.
-                        MainData.settingData.openingPlayed = false;
+                        // Clearing openingPlayed lets the opening scene play again in preview;
+                        // only OpeningController sets it again.
+                        if (ani.id == "opening")
+                            MainData.settingData.openingPlayed = false;
                         StartCoroutine(loadScene(ani.scene));
                     }
                     else

@@ -203,8 +203,8 @@ public class NoWallEnding : EndingBase
 		canvas1usa.gameObject.SetActive(false);
 		canvas2player.gameObject.SetActive(false);
 		canvas2usa.gameObject.SetActive(false);
-		controller.showResult();
 		MusicSoundController.playMusic(music);
+		controller.showResult();
 	}
 
 	/// <summary>

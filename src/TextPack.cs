@@ -40,12 +40,12 @@ public class TextPack
 	}
 
 	/// <summary>
-	/// A copy of the list, so callers may add to it; null for an unknown key.
+	/// The pack's own list; null for an unknown key.
 	/// </summary>
 	public List<string> GetList(string key)
 	{
 		List<string> list;
-		return lists.TryGetValue(key, out list) ? new List<string>(list) : null;
+		return lists.TryGetValue(key, out list) ? list : null;
 	}
 
 	/// <summary>

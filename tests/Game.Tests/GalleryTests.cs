@@ -74,18 +74,23 @@ public class GalleryTests : GameTest, IDisposable
 		SceneManager.LoadScene("menu"); // as the mode openings end
 		frames(1);
 		Assert.False(MainData.gameoverPreview);
+		Assert.True(MainData.settingData.openingPlayed);
 
 		hub = find<MainMenuController>();
-		Assert.False(tap(hub, "Emu war").button.interactable);
+		Assert.False(tap(hub, "No wall").button.interactable);
 		Assert.False(MainData.gameoverPreview);
-		MainData.unlockContent("Emu");
-		tap(hub, "Emu war");
+		MainData.unlockContent("WallDestroy");
+		tap(hub, "No wall");
 		Assert.True(MainData.gameoverPreview);
-		Assert.Equal(MainData.GameOverType.Emu, MainData.gameoverType);
+		Assert.Equal(MainData.GameOverType.WallDestroy, MainData.gameoverType);
 		frames(1);
 		Assert.True(SceneManager.GetSceneByName("gameover").isLoaded);
 		Assert.Equal("menu", activeScene);
 		Assert.False(hub.gameObject.activeSelf);
+		for (int i = 0; i < 600 && !hub.gameObject.activeSelf; i++) frames(1);
+		frames(1);
+		Assert.False(SceneManager.GetSceneByName("gameover").isLoaded);
+		Assert.Same(hub.music, MusicSoundController.instance.GetComponents<AudioSource>().Last().clip);
 	}
 
 	[Fact]

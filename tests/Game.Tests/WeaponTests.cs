@@ -93,6 +93,7 @@ public class WeaponTests : GameTest
 		Assert.True(taser.getProgress() >= 1);
 		// The voice lines, the avatar's own among them, come from the taser's pack (the round kept happy).
 		var shown = new System.Collections.Generic.HashSet<string>();
+		int common = TextManager.GetList("taser", "common").Count;
 		for (int i = 0; i < 20; i++, seconds(2.1f))
 		{
 			game.happiness = 1;
@@ -101,6 +102,7 @@ public class WeaponTests : GameTest
 		}
 		Assert.True(TempData.current.taserRecord >= hits + 20);
 		Assert.Contains("Poland feels the spark.", shown);
+		Assert.Equal(common, TextManager.GetList("taser", "common").Count);
 	}
 
 	[Fact]
