@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: the host's own API (Unity has no such class). It holds the settings,
-// the scene table and the input state, and runs the frames: Awake/Start, updates, coroutines, destroys.
+// the scene table and the input state, and runs the frames: Awake/Start, updates, collisions,
+// coroutines, animation events, destroys.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -146,10 +147,12 @@ namespace UnityEngine
                     mb.Call("Start");
                 }
             Message("FixedUpdate");
+            Physics.Step();
             Message("Update");
             foreach (var c in coroutines.ToArray())
                 if (!c.done && c.waitFrame < Time.frameCount && Ready(c)) Step(c);
             coroutines.RemoveAll(c => c.done);
+            Animation.SampleAll();
             DG.Tweening.TweenEngine.Update(Time.deltaTime, deltaTime);
             Message("LateUpdate");
 
@@ -193,6 +196,8 @@ namespace UnityEngine
             keysDown.Clear();
             mouseDown.Clear();
             touchCount = 0;
+            Animation.playing.Clear();
+            Physics.Reset();
             PlayerPrefs.Forget();
             Resources.Clear();
             SceneManager.Reset();

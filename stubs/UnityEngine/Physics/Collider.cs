@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Collider, SphereCollider), not the engine itself.
 // A SphereCollider is tested as its sphere; any other collider as its bounds box.
+// A Rigidbody only marks its object's colliders as ones that send collision messages.
 using System;
 
 namespace UnityEngine
@@ -53,6 +54,15 @@ namespace UnityEngine
         internal virtual bool Overlaps(Vector3 center, float radius) =>
             (Closest(bounds, center) - center).sqrMagnitude <= radius * radius;
 
+        internal virtual bool Touches(Collider other)
+        {
+            if (other is SphereCollider) return other.Touches(this);
+            Bounds a = bounds, b = other.bounds;
+            return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z;
+        }
+
+        internal virtual Vector3 ClosestPoint(Vector3 position) => Closest(bounds, position);
+
         static Vector3 Closest(Bounds b, Vector3 p)
         {
             Vector3 lo = b.min, hi = b.max;
@@ -101,10 +111,17 @@ namespace UnityEngine
             return true;
         }
 
+        internal override bool Touches(Collider other) => other.Overlaps(worldCenter, worldRadius);
+
+        internal override Vector3 ClosestPoint(Vector3 position) =>
+            worldCenter + (position - worldCenter).normalized * Math.Min(worldRadius, (position - worldCenter).magnitude);
+
         internal override bool Overlaps(Vector3 point, float radius)
         {
             float reach = worldRadius + radius;
             return (point - worldCenter).sqrMagnitude <= reach * reach;
         }
     }
+
+    public class Rigidbody : Component { }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Physics and its query types), not the engine itself.
-// There is no simulation: the queries test rays and spheres against the live colliders, and
-// collision and trigger messages are never raised.
+// There is no simulation: the queries test rays and spheres against the live colliders, and each
+// step sends OnCollisionEnter when a collider of a Rigidbody's object starts to touch another one.
 using System;
 using System.Collections.Generic;
 
@@ -42,6 +42,42 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        internal static void Reset() { touching.Clear(); }
+
+        // A physics step: each pair that newly touches sends the message to the body's object and
+        // to the other collider's object (its body's, if it has one).
+        internal static void Step()
+        {
+            var bodies = Object.FindObjectsOfType<Rigidbody>();
+            if (bodies.Length == 0 && touching.Count == 0) return;
+            var all = new List<Collider>(Colliders(AllLayers));
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (Rigidbody body in bodies)
+                foreach (Collider mine in body.GetComponentsInChildren<Collider>())
+                {
+                    if (!mine.enabled) continue;
+                    foreach (Collider other in all)
+                    {
+                        var otherBody = other.GetComponentInParent<Rigidbody>();
+                        if (otherBody == body || !mine.Touches(other) || !now.Add((mine, other)) || touching.Contains((mine, other))) continue;
+                        var contacts = new[] { new ContactPoint { point = other.ClosestPoint(mine.bounds.center) } };
+                        var otherObject = otherBody != null ? otherBody.gameObject : other.gameObject;
+                        Send(body.gameObject, new Collision { gameObject = otherObject, contacts = contacts });
+                        Send(otherObject, new Collision { gameObject = body.gameObject, contacts = contacts });
+                    }
+                }
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        static void Send(GameObject go, Collision collision)
+        {
+            foreach (Component c in go.components.ToArray())
+                if (c is MonoBehaviour mb && !mb.destroyed) mb.Call("OnCollisionEnter", collision);
+        }
+
         static IEnumerable<Collider> Colliders(int layerMask)
         {
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
@@ -78,7 +114,6 @@ namespace UnityEngine
         }
     }
 
-    // Filled by a test that raises OnCollisionEnter itself.
     public class Collision
     {
         public GameObject gameObject { get; set; }
