@@ -26,6 +26,18 @@ public static class Scenes
 		return asset;
 	}
 
+	// A scene's own clip: its length and the events it sends as it plays.
+	public static AnimationClip clip(string name, float length, params AnimationEvent[] events)
+	{
+		var c = blank<AnimationClip>(name);
+		c.length = length;
+		c.events = events;
+		return c;
+	}
+
+	public static AnimationEvent message(float time, string function, string parameter = null) =>
+		new AnimationEvent { time = time, functionName = function, stringParameter = parameter };
+
 	public static Camera camera(Vector3 position)
 	{
 		return EngineHost.Build<Camera>("Main Camera", c => {
@@ -100,11 +112,28 @@ public static class Scenes
 			part(s, "countryBall").AddComponent<RectTransform>();
 			s.countrySpawnPoints = new[] { part(s, "spawn in").transform, part(s, "spawn drop").transform };
 			part(s, "dummySource").AddComponent<Animation>();
+			// The capsule and the box: each clip's "spawn" message, through the object's
+			// AnimationMessager, brings out what was drawn; the capsule's clip also plays its drop sound.
+			var drop = new AnimationEvent { time = 1.5f, functionName = "playAudio", objectReferenceParameter = blank<AudioClip>("capsule drop") };
+			s.gashapon = drawAnimation(s, clip("gashapon", 2, message(1.5f, "trigger", "spawn"), drop), s.spawnCountry);
+			s.gashapon.gameObject.AddComponent<AnimationAudio>();
+			s.tf2box = drawAnimation(s, clip("tf2box", 2, message(1.5f, "trigger", "spawn")), s.spawnHat);
 			part(s, "unlockButton").AddComponent<UnityEngine.UI.Image>();
 			part(s, "beerButton").AddComponent<UnityEngine.UI.Image>();
 			part(s, "unlockText").AddComponent<UnityEngine.UI.Text>().text = "$$$";
 			part(s, "beerText").AddComponent<UnityEngine.UI.Text>().text = "$$$";
 		});
+	}
+
+	static Animation drawAnimation(Component shop, AnimationClip clip, UnityEngine.Events.UnityAction spawn)
+	{
+		var go = part(shop, clip.name);
+		var animation = go.AddComponent<Animation>();
+		animation.clip = clip;
+		var messager = go.AddComponent<AnimationMessager>();
+		messager.onTriggered = new AnimationMessager.MessageEvent();
+		messager.onTriggered.AddListener(_ => spawn());
+		return animation;
 	}
 
 	static MenuComicController menuComic(MainMenuController hub)
@@ -267,11 +296,14 @@ public static class Scenes
 				u.country = Resources.Load<CountryData>("country/united_state_america");
 				u.gameObject.AddComponent<Ally>();
 				u.gameObject.AddComponent<SphereCollider>().radius = 5;
+				// The shot hurts its target on the clip's "shoot" message and ejects a shell on "reload".
 				u.animationSetting = new WalledUSABall.AnimationSetting {
 					animation = u.gameObject.AddComponent<Animation>(),
-					idle = new[] { blank<AnimationClip>("idle") },
-					shoot = blank<AnimationClip>("shoot"),
+					idle = new[] { clip("idle", 2) },
+					shoot = clip("shoot", 0.8f, message(0.2f, "OnAnimationMessage", "shoot"), message(0.5f, "OnAnimationMessage", "reload")),
 				};
+				u.animationSetting.animation.AddClip(u.animationSetting.idle[0], "idle");
+				u.animationSetting.animation.AddClip(u.animationSetting.shoot, "shoot");
 				u.gunDamage = new DamageData { damage = 0.5f };
 			});
 			w.wallRenderer = EngineHost.Build<MeshRenderer>("wall model");

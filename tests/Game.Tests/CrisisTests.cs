@@ -63,25 +63,40 @@ public class CrisisTests : GameTest
 	}
 
 	[Fact]
-	public void kaijuBeamHitsTheBallsAheadBetweenItsClipEventsAndAnElectricHitStunsIt()
+	public void kaijuBeamHitsTheBallsAheadBetweenItsClipEvents()
 	{
 		var m = GameCoreTests.loadMain();
 		spawn(m, "kaiju");
 		frames(1);
 		var kaiju = find<Kaiju>();
+		for (int i = 0; i < 1200 && !kaiju.blowParticle.isEmitting; i++) frames(1);
 		var ball = CountryBall.list[0];
 		ball.transform.position = Quaternion.AngleAxis(30, kaiju.transform.right) * kaiju.transform.position;
 		frames(1);
-		Assert.Equal(1, ball.hp);
-		kaiju.onBlowStart();
-		frames(1);
-		kaiju.onBlowEnd();
 		Assert.Equal(1 - kaiju.damageShoot.damage, ball.hp, 2);
+		for (int i = 0; i < 40 && kaiju.blowParticle.isEmitting; i++) frames(1);
+		Assert.False(kaiju.blowParticle.isEmitting);
+	}
 
-		kaiju.damage(new DamageData { damage = 0.25f, type = DamageData.DamageType.Electric });
-		var at = kaiju.transform.position;
-		seconds(9);
-		Assert.Equal(at, kaiju.transform.position);
+	[Theory]
+	[InlineData("kaiju")]
+	[InlineData("fourth_reich")]
+	public void bossStandsStillThroughAnElectricStun(string name)
+	{
+		var m = GameCoreTests.loadMain();
+		spawn(m, name);
+		var boss = (IHittable)RepulsiveObject.list.Single().GetComponent(typeof(IHittable));
+		var at = ((Component)boss).transform;
+		// Hits land at different points of its actions; the round is kept happy so it goes on.
+		for (int round = 0; round < 20; round++)
+		{
+			m.happiness = 1;
+			seconds(1 + round % 5);
+			boss.damage(new DamageData { damage = 0.25f, type = DamageData.DamageType.Electric });
+			var position = at.position;
+			seconds(9);
+			Assert.Equal(position, at.position);
+		}
 	}
 
 	[Fact]

@@ -174,27 +174,31 @@ public class EmuTests : GameTest
 		Assert.Equal(0, game.emulkReady);
 		Assert.Equal(emulk.speak, find<CountryOnEarthTextBubble>().GetComponentInChildren<Text>().text);
 
-		var trooper = EngineHost.Build<TrooperCountryBall>("trooper", t => {
-			t.gameObject.AddComponent<Ally>();
-			t.gameObject.AddComponent<Animation>();
-			t.transform.position = Quaternion.AngleAxis(90, emulk.transform.right) * emulk.transform.position;
-		});
-		trooper.setWorking();
+		// The player drops a trooper in front of it with the troopers (slot 3).
+		find<BottomWeaponPanel>().getButtonList()[3].OnPointerClick(null);
+		var cam = Camera.main.transform;
+		cam.position = emulk.transform.position.normalized * 200;
+		cam.rotation = Quaternion.LookRotation(-cam.position);
+		var ground = Quaternion.AngleAxis(20, emulk.transform.right) * emulk.transform.position;
+		game.OnEarthTap(new PointerEventData(null) { pressPosition = Camera.main.WorldToScreenPoint(ground) });
+		var trooper = find<TrooperCountryBall>();
 		waitUntil(() => emulk.action == Emulk.Action.Attack);
-		emulk.onAttack();
-		Assert.True(trooper.hp < trooper.hpMax);
+		waitUntil(() => trooper.hp < trooper.hpMax);
 
 		Object.Destroy(trooper.gameObject);
 		waitUntil(() => emulk.action == Emulk.Action.Eat);
 		Assert.True(FarmArea.list.Min(f => arc(f, emulk)) < 12);
 
 		int score = game.score;
+		find<BottomWeaponPanel>().getButtonList()[0].OnPointerClick(null);
 		tapUntil(emulk, () => emulk.action == Emulk.Action.Die);
 		Assert.Equal(1, (int)TempData.current.emuKillRecord);
 		Assert.Equal(score, game.score);
-		emulk.onDie();
-		frames(1);
+		Assert.True(game.uiLibrary.emulkIcon.gameObject.activeSelf);
+		seconds(2);
+		Assert.False(emulk);
 		Assert.Equal(score + emulk.score, game.score);
 		Assert.Empty(Emulk.list);
+		Assert.False(game.uiLibrary.emulkIcon.gameObject.activeSelf);
 	}
 }

@@ -21,8 +21,9 @@ public class GameOverTests : GameTest
 		return TempData.current;
 	}
 
-	// Frames until the ending calls showResult; returns every text its objects showed on the way.
-	static HashSet<string> playToResult()
+	// Frames until the ending calls showResult; returns every text its objects showed on the way,
+	// and adds each sound played to sounds.
+	static HashSet<string> playToResult(HashSet<AudioClip> sounds = null)
 	{
 		var shown = new HashSet<string>();
 		var result = find<GameOverController>().resultPanel.root;
@@ -31,6 +32,7 @@ public class GameOverTests : GameTest
 			EngineHost.Frame(0.1f);
 			foreach (var ending in UnityEngine.Object.FindObjectsOfType<EndingBase>())
 				foreach (var text in ending.GetComponentsInChildren<Text>(true)) shown.Add(text.text);
+			foreach (var sound in MusicSoundController.instance.GetComponents<AudioSource>()) sounds?.Add(sound.clip);
 		}
 		Assert.True(result.activeSelf);
 		return shown;
@@ -150,7 +152,10 @@ public class GameOverTests : GameTest
 		var ending = find<EndingBase>();
 		Assert.IsType(endingClass, ending);
 		var script = TextManager.endings.GetList(ending.scriptKey);
-		var shown = playToResult();
+		var sounds = new HashSet<AudioClip>();
+		var shown = playToResult(sounds);
+		// The US clips' messages play the no-wall ending's gun sounds.
+		if (ending is NoWallEnding noWall) Assert.Subset(sounds, new HashSet<AudioClip> { noWall.pickSound, noWall.reloadSound });
 
 		Assert.NotEmpty(script);
 		foreach (var line in script)

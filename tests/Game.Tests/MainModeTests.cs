@@ -29,6 +29,10 @@ public class MainModeTests : GameTest
 		Assert.Equal(71, CountryBall.getInnocentList().Count);
 		seconds(3);
 		Assert.InRange(m.happiness, 0.9f, 0.99f);
+		// A knock throws each ball along a 1 s arc: every one is back on the ground when it ends.
+		foreach (var ball in CountryBall.list) ball.damage(new DamageData { type = DamageData.DamageType.Bounce, direction = ball.transform.forward * 4, sender = m });
+		seconds(1.1f);
+		Assert.All(CountryBall.list, b => Assert.Equal(m.planet.radius, b.transform.position.magnitude, 2));
 
 		m.happiness = 0.001f;
 		seconds(5);

@@ -49,9 +49,12 @@ public class ShopTests : GameTest
 		var drawn = MainData.countryUnlockedList.Last();
 		Assert.Equal(new[] { "poland", drawn.name }, MainData.countryUnlockedList.Select(c => c.name));
 		Assert.Equal("200", shop.coinText.text);
-		shop.spawnCountry();
+		seconds(2);
+		var shown = UnityEngine.Object.FindObjectsOfType<CountryBallBackground>().Single(b => b.getCountry() == drawn);
+		Assert.DoesNotContain(shop.GetComponents<AudioSource>(), a => a.clip == shop.drawSound && a.isPlaying);
 		seconds(4.5f);
 		Assert.True(shop.resultPanel.activeSelf);
+		Assert.False(shown);
 		Assert.Equal(drawn.getTitle(), shop.resultCountryText.text);
 		init();
 		Assert.Contains(drawn, MainData.countryUnlockedList);
@@ -82,9 +85,9 @@ public class ShopTests : GameTest
 		shop.onHatTap();
 		Assert.Contains(locked[1], MainData.decorationUnlockedList);
 		Assert.Equal(200, (int)MainData.coins);
-		shop.spawnHat();
+		seconds(1.6f);
 		Assert.Single(shop.decorationRoot.GetComponentsInChildren<CountryBallBase>(), d => d.getCountry() == shop.blankCountry);
-		seconds(3.5f);
+		seconds(4);
 		Assert.Equal(locked[1].getTitle(), shop.resultCountryText.text);
 		init();
 		Assert.Contains(locked[1].name, ObscuredPrefs.GetString("unlocked_decorations").Split(','));

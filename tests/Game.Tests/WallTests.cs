@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -55,6 +56,7 @@ public class WallTests : GameTest
 	{
 		openWall();
 		Assert.Equal(TextManager.general.GetList("tutor_wall")[0], wall.commonLibrary.upperTextBubble.text.text);
+		wall.us.attackRange = 0; // the turret looks away, so the walker reaches the wall
 		walker();
 		seconds(15);
 		Assert.Equal(1f, bar);
@@ -127,34 +129,32 @@ public class WallTests : GameTest
 	}
 
 	[Fact]
-	public void ufoFiresAtTheUsBallAndItsKillCounts()
+	public void everyUfoOnTheRingFiresAtTheUsBallAndItsKillCounts()
 	{
 		openWall();
-		press(KeyCode.S);
-		var ufo = SombreroUFO.list[0];
-		ufo.transform.position = Quaternion.Euler(10, 0, 0) * Vector3.up * 54;
-		seconds(1.5f);
-		Assert.True(ufo.deathRay.enabled);
-		Assert.Equal(1f - ufo.shootDamage / wall.wallHpMax, bar, 4);
-		ufo.damage(new DamageData { damage = ufo.hpMax });
+		for (int i = 0; i < 3; i++) press(KeyCode.S);
+		var ufos = SombreroUFO.list.ToArray();
+		for (int i = 0; i < 600 && !ufos.Any(u => u.deathRay.enabled); i++) frames(1);
+		frames(1);
+		Assert.Equal(1f - ufos[0].shootDamage / wall.wallHpMax, bar, 4);
+		for (int i = 0; i < 600 && !ufos.All(u => u.deathRay.enabled); i++) frames(1);
+		Assert.All(ufos, u => Assert.True(u.deathRay.enabled));
+		foreach (var ufo in ufos) ufo.damage(new DamageData { damage = ufo.hpMax });
 		seconds(2.5f);
 		Assert.Empty(SombreroUFO.list);
-		Assert.Equal(1, TempData.current.crisisFixedRecord);
+		Assert.Equal(3, TempData.current.crisisFixedRecord);
 	}
 
 	[Fact]
-	public void cannonTacoHurtsWhatIsWithinItsRadius()
+	public void cannonStopsInRangeOfTheUsBallAndItsTacoHurtsTheWallButNotItself()
 	{
 		openWall();
-		var far = walker();
 		press(KeyCode.F);
 		var cannon = find<MexicanCannon>();
-		cannon.transform.position = Quaternion.Euler(10, 0, 0) * Vector3.up * 60;
-		frames(1);
-		cannon.onShoot();
-		seconds(2.5f);
+		for (int i = 0; i < 600 && bar == 1f; i++) frames(1);
 		Assert.Equal(1f - cannon.tacoSource.damage.damage / wall.wallHpMax, bar, 4);
-		Assert.Equal(1f, far.hp);
+		Assert.Equal(1f, cannon.getHealthRate());
+		Assert.InRange(Vector3.Distance(cannon.transform.position, wall.us.transform.position), 20 + 5, cannon.hitRange);
 	}
 
 	[Fact]
@@ -163,8 +163,7 @@ public class WallTests : GameTest
 		openWall();
 		var ball = walker();
 		ball.transform.position = Quaternion.Euler(20, 0, 0) * Vector3.up * 60;
-		frames(1);
-		wall.us.OnAnimationMessage("shoot");
+		frames(3);
 		Assert.Equal(1f - wall.us.gunDamage.damage * 1.5f, ball.hp, 4);
 	}
 }

@@ -130,9 +130,11 @@ public class WeaponTests : GameTest
 		game.commonLibrary.dragArea.OnPointerUp(second);
 		seconds(1.5f);
 		Assert.Equal(game.planet.radius + 5, boomerang.boomerang.position.magnitude, 1);
-		boomerang.OnCollisionEnter(new Collision { gameObject = ball.gameObject, contacts = new[] { new ContactPoint { point = ballCenter } } });
-		Assert.Equal(0.8f, ball.hp, 2);
-		Assert.Equal(1, TempData.current.boomerangRecord);
+		// Swept round its ring, it hurts the balls it meets.
+		float least = 1;
+		for (int i = 0; i < 60; i++, frames(1)) least = Mathf.Min(least, CountryBall.list.Min(b => b.hp));
+		Assert.True(TempData.current.boomerangRecord > 0);
+		Assert.True(least < 0.82f);
 		game.commonLibrary.dragArea.OnPointerUp(hold);
 		seconds(1.5f);
 		Assert.True(Vector3.Distance(boomerang.boomerang.position, Camera.main.transform.position) < 5);
