@@ -259,9 +259,10 @@ public static class Scenes
 	static UpperPanelCountryBall upperBall(string name, bool isPlayer)
 	{
 		return EngineHost.Build<UpperPanelCountryBall>(name, b => {
-			b.gameObject.AddComponent<Animation>();
+			var idle = clip("idle", 2);
+			b.gameObject.AddComponent<Animation>().AddClip(idle, idle.name);
 			b.isPlayer = isPlayer;
-			b.animations = new UpperPanelCountryBall.Animations { idleAnimations = new[] { blank<AnimationClip>("idle") } };
+			b.animations = new UpperPanelCountryBall.Animations { idleAnimations = new[] { idle } };
 		});
 	}
 
