@@ -54,12 +54,8 @@ namespace UnityEngine
         internal virtual bool Overlaps(Vector3 center, float radius) =>
             (Closest(bounds, center) - center).sqrMagnitude <= radius * radius;
 
-        internal virtual bool Touches(Collider other)
-        {
-            if (other is SphereCollider) return other.Touches(this);
-            Bounds a = bounds, b = other.bounds;
-            return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z;
-        }
+        // Whether this collider, as the sphere around it, touches the other one.
+        internal virtual bool Touches(Collider other) => other.Overlaps(bounds.center, bounds.extents.magnitude);
 
         internal virtual Vector3 ClosestPoint(Vector3 position) => Closest(bounds, position);
 
