@@ -5,11 +5,13 @@ using System.Globalization;
 using System.IO;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 // The engine host's part: points the engine stand-in at the data and a save folder, fills the scene
-// table, runs the game's load-time methods, loads "launching" and runs frames in real time.
+// table, loads "launching" (or the scene named after the seconds, started directly as the editor does),
+// runs the game's load-time methods once it has woken and runs frames in real time.
 public static class Program
 {
 	public static void Main(string[] args)
@@ -19,9 +21,14 @@ public static class Program
 		EngineHost.persistentDataPath = Path.GetFullPath("save");
 		Directory.CreateDirectory(EngineHost.persistentDataPath);
 		Scenes.fill();
-		SceneManager.LoadScene("launching");
-		EngineHost.Frame(0);
-		EngineHost.RunInitializeOnLoadMethods(typeof(MainData).Assembly);
+		// As the engine does: after the first scene's Awake and before its Start (MainData.SelfInit).
+		UnityAction<Scene, LoadSceneMode> loaded = null;
+		loaded = (s, mode) => {
+			SceneManager.sceneLoaded -= loaded;
+			EngineHost.RunInitializeOnLoadMethods(typeof(MainData).Assembly);
+		};
+		SceneManager.sceneLoaded += loaded;
+		SceneManager.LoadScene(args.Length > 1 ? args[1] : "launching");
 
 		var clock = Stopwatch.StartNew();
 		double last = 0;

@@ -38,7 +38,8 @@ namespace UnityEngine
             return c;
         }
 
-        // Placeholders for what a scene or prefab would hold, in every serialized field still null.
+        // Placeholders for what a scene or prefab would hold, in every serialized field still null;
+        // data assets (ScriptableObjects) stay null, for the scene table or the prefab's data to set.
         public static void Fill(object target) { Fill(target, (target as Component)?.gameObject, 0, new HashSet<Type> { target.GetType() }); }
 
         static void Fill(object target, GameObject owner, int depth, HashSet<Type> making)
@@ -58,7 +59,7 @@ namespace UnityEngine
                     }
                     else if (typeof(Object).IsAssignableFrom(type))
                     {
-                        if (!type.IsAbstract) v = Blank(type, f.Name);
+                        if (!type.IsAbstract && !typeof(ScriptableObject).IsAssignableFrom(type)) v = Blank(type, f.Name);
                     }
                     else if (Object.IsSerializableClass(type) && !type.IsAbstract && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                         v = Activator.CreateInstance(type, true);
