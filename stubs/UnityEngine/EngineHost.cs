@@ -174,9 +174,10 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            // Play ends: live objects get OnDisable and OnDestroy, as when the player quits.
-            foreach (var go in objects.ToArray())
-                if (!go.destroyed && go.tr.parentT == null) DestroyNow(go);
+            // Play ends: live objects get OnDisable and OnDestroy, newest first, as when the player quits.
+            var live = objects.ToArray();
+            for (int i = live.Length - 1; i >= 0; i--)
+                if (!live[i].destroyed && live[i].tr.parentT == null) DestroyNow(live[i]);
             foreach (var go in objects)
             {
                 go.destroyed = true;
