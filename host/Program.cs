@@ -40,13 +40,18 @@ public static class Program
 			show();
 			Thread.Sleep(1000 / 30);
 		}
+		// The run ends as when the player leaves the app: it loses focus for a last frame.
+		EngineHost.ApplicationFocus(false);
+		EngineHost.Frame(0);
+		show();
 	}
 
 	// Nothing draws or plays here, so the screen is told in the console: the active scene, the music
-	// that starts and each text shown that changed.
+	// that starts and each text shown that changed, a Text or a GUI.Label.
 	static string scene;
 	static readonly HashSet<AudioSource> playing = new HashSet<AudioSource>();
 	static readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
+	static readonly List<string> labels = new List<string>();
 
 	static void show()
 	{
@@ -66,5 +71,13 @@ public static class Program
 			shown[text] = text.text;
 			Console.WriteLine("[text] " + text.name + ": " + text.text);
 		}
+		for (int i = 0; i < EngineHost.labels.Count; i++)
+		{
+			string label = EngineHost.labels[i];
+			if (string.IsNullOrEmpty(label) || (i < labels.Count && labels[i] == label)) continue;
+			Console.WriteLine("[text] GUI.Label: " + label);
+		}
+		labels.Clear();
+		labels.AddRange(EngineHost.labels);
 	}
 }

@@ -17,6 +17,10 @@ public static class Scenes
 		EngineHost.scenes["emu_opening"] = emuOpening;
 		EngineHost.scenes["emu"] = emu;
 		EngineHost.scenes["gameover"] = gameover;
+		// The tools that no scene of the game loads, started by name.
+		EngineHost.scenes["sandbox"] = sandbox;
+		EngineHost.scenes["ending_tester"] = endingTester;
+		EngineHost.scenes["poster"] = poster;
 	}
 
 	public static T blank<T>(string name) where T : UnityEngine.Object
@@ -41,6 +45,7 @@ public static class Scenes
 			m.animationSprites = new Sprite[4];
 			for (int i = 0; i < 4; i++) m.animationSprites[i] = blank<Sprite>("loading" + i);
 		});
+		EngineHost.Build<LocalisationBehaviour>("language");
 	}
 
 	static void opening()
@@ -49,6 +54,13 @@ public static class Scenes
 		EngineHost.Build<OpeningController>("opening", o => {
 			o.mainCamera = cam;
 			o.nextScene = "menu";
+			// The president's ball keeps its prefab's name until Opening names it for the root's animation.
+			o.usa = EngineHost.Build<CountryBallBackground>("CountryBall", b => b.transform.SetParent(o.transform, false));
+			var intro = o.gameObject.AddComponent<Opening>();
+			intro.animation = o.gameObject.AddComponent<Animation>();
+			intro.animation.clip = blank<AnimationClip>("opening");
+			intro.animation.clip.length = 4;
+			intro.forceName = o.usa.gameObject;
 		});
 	}
 
@@ -57,7 +69,7 @@ public static class Scenes
 	static void menu()
 	{
 		camera(new Vector3(0, 0, -60));
-		EngineHost.Build<MainMenuController>("menu", m => {
+		var hub = EngineHost.Build<MainMenuController>("menu", m => {
 			m.settings = EngineHost.Build<MenuController>("settings");
 			m.avatar = menuAvatar(m);
 			m.shop = menuShop(m);
@@ -65,6 +77,18 @@ public static class Scenes
 			m.credit = menuCredit(m);
 			m.news = menuNews(m);
 			m.avatars = new[] { EngineHost.Build<CountryBallBackground>("avatar ball") };
+			// The back button, which the Android back key (Escape) clicks too; its buttons click with a sound.
+			var back = part(m, "back").AddComponent<UnityEngine.UI.Button>();
+			back.onClick.AddListener(m.onBackTap);
+			back.gameObject.AddComponent<AndroidButton>().backButton = true;
+			var click = m.gameObject.AddComponent<AddButtonSound>().sound = blank<AudioClip>("click");
+			click.length = 0.2f;
+		});
+		EngineHost.Build<DateDecorateSystem>("christmas", d => {
+			d.title = "Christmas";
+			d.startTime = "12-20";
+			d.endTime = "01-05";
+			d.list = new[] { new DateDecorateSystem.DecorateItem { decorate = Resources.Load<ObjectData>("decoration/santa_hat"), balls = hub.avatars } };
 		});
 	}
 
@@ -99,6 +123,13 @@ public static class Scenes
 			// grey, the hat dummy an Animation, and the price labels hold "$$$".
 			part(s, "countryBall").AddComponent<RectTransform>();
 			s.countrySpawnPoints = new[] { part(s, "spawn in").transform, part(s, "spawn drop").transform };
+			s.countrySpawnPoints[0].localPosition = new Vector3(0, 12, 0);
+			s.countrySpawnPoints[1].localPosition = new Vector3(0, 4, -2);
+			// The draw's result shows with a sound.
+			var result = inactive<PlaySound>(s, "resultPanel");
+			result.whenEnable = true;
+			result.whenStart = false;
+			result.clip = blank<AudioClip>("result");
 			part(s, "dummySource").AddComponent<Animation>();
 			part(s, "unlockButton").AddComponent<UnityEngine.UI.Image>();
 			part(s, "beerButton").AddComponent<UnityEngine.UI.Image>();
@@ -154,6 +185,8 @@ public static class Scenes
 			c.messageCanvas = message;
 			c.messageUnlock = "Develop mode on";
 			c.messageRelock = "Develop mode off";
+			EngineHost.Fill(c);
+			c.hongkong.setCountry(Resources.Load<CountryData>("credit/hongkong"));
 		});
 	}
 
@@ -182,7 +215,12 @@ public static class Scenes
 	public static void game(GameController g, string id, Camera cam, float radius)
 	{
 		g.gameID = id;
-		g.planet = EngineHost.Build<Planet>("planet", p => p.radius = radius);
+		g.planet = EngineHost.Build<Planet>("planet", p => {
+			p.radius = radius;
+			// The ground that taps and the "BG" masks hit.
+			p.gameObject.layer = LayerMask.NameToLayer("BG");
+			p.gameObject.AddComponent<SphereCollider>().radius = radius;
+		});
 		g.camera = cam.gameObject.AddComponent<CameraController>();
 		g.npcSpeak = EngineHost.Build<NpcSpeakSystem>("npc speak", n => n.bubbleSource = inactive<CountryOnEarthTextBubble>(n, "bubble"));
 		var drag = EngineHost.Build<EventTrigger>("drag area");
@@ -273,6 +311,7 @@ public static class Scenes
 					shoot = blank<AnimationClip>("shoot"),
 				};
 				u.gunDamage = new DamageData { damage = 0.5f };
+				u.outfit = Resources.Load<ObjectData>("decoration/cowboy_hat");
 			});
 			w.wallRenderer = EngineHost.Build<MeshRenderer>("wall model");
 			w.immigrantSource = Resources.Load<ImmigrantBehaviour>("wall/immigrant");
@@ -339,5 +378,36 @@ public static class Scenes
 		foreach (var c in new Component[] { result.score, result.solved, result.timer, result.coin, result.extraCoin, result.movieButton })
 			c.transform.SetParent(result.root.transform, false);
 		result.extraCoin.text = "+{0} for playing, +{1} for the score";
+	}
+
+	// The sandbox: a button per crisis and the ad log's overlay.
+	static void sandbox()
+	{
+		var cam = camera(new Vector3(0, 0, -200));
+		EngineHost.Build<TestGameController>("sandbox", t => {
+			game(t, "test", cam, 60);
+			t.gameSetting = Resources.Load<MainGameSetting>("setting/main");
+			t.upperPanel = upperPanel();
+			t.uiLibrary = new TestGameController.UILibrary { crisisButton = EngineHost.Build<UnityEngine.UI.Button>("crisis button", b => b.gameObject.AddComponent<UnityEngine.UI.Text>()) };
+		});
+		EngineHost.Build<AdManager>("ads");
+	}
+
+	// The ending tester runs the one ending in its scene.
+	static void endingTester()
+	{
+		var ending = UnityEngine.Object.Instantiate(Resources.Load<EndingBase>("gameover/vault"));
+		EngineHost.Build<EndingTester>("ending tester", t => t.endingTest = ending);
+	}
+
+	// The poster: a crowd of balls under a camera, one of them America in its hat.
+	static void poster()
+	{
+		var cam = camera(new Vector3(0, 60, -30));
+		EngineHost.Build<WhereMerica>("poster", w => {
+			w.cam = cam;
+			w.america = Resources.Load<CountryData>("country/united_state_america");
+			w.waldoHat = Resources.Load<ObjectData>("decoration/santa_hat");
+		});
 	}
 }

@@ -19,6 +19,8 @@ namespace UnityEngine
         public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static readonly HashSet<int> mouseDown = new HashSet<int>();
         public static int touchCount;
+        // The texts that GUI.Label showed in this frame's OnGUI, in call order.
+        public static readonly List<string> labels = new List<string>();
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -153,6 +155,8 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
             DG.Tweening.TweenEngine.Update(Time.deltaTime, deltaTime);
             Message("LateUpdate");
+            labels.Clear();
+            Message("OnGUI");
 
             foreach (var d in destroys.ToArray())
                 if (d.at <= Time.time)
@@ -195,6 +199,7 @@ namespace UnityEngine
             keysDown.Clear();
             mouseDown.Clear();
             touchCount = 0;
+            labels.Clear();
             PlayerPrefs.Forget();
             Resources.Clear();
             SceneManager.Reset();

@@ -111,7 +111,7 @@ public class GalleryTests : GameTest, IDisposable
 			var hub = menu();
 			hub.onCreditTap();
 			frames(1);
-			Assert.Equal(day == 1, hub.credit.hongkong.getCountry() == hub.credit.britishHongKong);
+			Assert.Equal(day == 1 ? "britishHongKong" : "hongkong", hub.credit.hongkong.getCountry().name);
 		}
 		var credit = find<MenuCreditController>();
 		for (int i = 0; i < 21; i++) credit.onSecretTap();

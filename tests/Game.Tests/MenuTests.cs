@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 // J3 hub, J4 game modes, J6-J12 settings, J100 back key, J102 music and sounds.
@@ -114,18 +113,14 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void escapeClicksTheBackButton()
+	public void escapeClicksTheBackButtonThatClosesThePanelWithItsSound()
 	{
-		var button = EngineHost.Build<Button>("back");
-		var android = button.gameObject.AddComponent<AndroidButton>();
-		android.backButton = true;
-		int clicks = 0;
-		button.onClick.AddListener(() => clicks++);
-		frames(1);
+		openMenu();
+		hub.onShopTap();
 		EngineHost.keysDown.Add(KeyCode.Escape);
 		frames(1);
-		frames(1);
-		Assert.Equal(1, clicks);
+		Assert.False(hub.shop.gameObject.activeSelf);
+		Assert.Contains(sources, s => s.clip.name == "click" && s.isPlaying);
 	}
 
 	[Fact]

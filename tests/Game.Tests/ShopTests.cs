@@ -83,7 +83,7 @@ public class ShopTests : GameTest
 		Assert.Contains(locked[1], MainData.decorationUnlockedList);
 		Assert.Equal(200, (int)MainData.coins);
 		shop.spawnHat();
-		Assert.Single(shop.decorationRoot.GetComponentsInChildren<CountryBallBase>(), d => d.getCountry() == shop.blankCountry);
+		Assert.Single(shop.decorationRoot.GetComponentsInChildren<Transform>(), t => t.name == "model(Clone)");
 		seconds(3.5f);
 		Assert.Equal(locked[1].getTitle(), shop.resultCountryText.text);
 		init();

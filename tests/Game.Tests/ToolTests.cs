@@ -2,19 +2,22 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J27 opening helper, J89 ending tester, J90 sandbox, J96 poster tool, J101 language, J103 seasonal decorations.
+// J27 opening helper, J89 ending tester, J90 sandbox, J96 poster tool, J98 ad overlay, J101 language,
+// J103 seasonal decorations, each in its scene.
 public class ToolTests : GameTest
 {
 	[Fact]
 	public void openingRenamesItsTargetThenPlays()
 	{
-		var opening = EngineHost.Build<Opening>("opening");
-		opening.animation.clip = Scenes.blank<AnimationClip>("intro");
-		opening.animation.clip.length = 5;
+		init();
+		SceneManager.LoadScene("opening");
 		frames(1);
+		var opening = find<Opening>();
 		Assert.NotEqual("usa", opening.forceName.name);
 		frames(1);
 		Assert.Equal("usa", opening.forceName.name);
@@ -24,33 +27,36 @@ public class ToolTests : GameTest
 	}
 
 	[Fact]
-	public void languageSwitchesInPlayUnlessEditorOnly()
+	public void launchingSetsTheLanguage()
 	{
-		EngineHost.Build<LocalisationBehaviour>("fr", l => l.Language = "fr");
-		Assert.Equal("fr", LocalisationManager.Instance.language);
-		EngineHost.Build<LocalisationBehaviour>("de", l => { l.Language = "de"; l.editorOnly = true; });
-		Assert.Equal("fr", LocalisationManager.Instance.language);
+		LocalisationManager.Instance.SwitchLanguage("fr");
+		SceneManager.LoadScene("launching");
+		frames(1);
+		Assert.Equal("en", LocalisationManager.Instance.language);
 	}
 
-	// Whether the ball wears the seasonal hat's model after the system starts.
+	// Whether the menu's avatar ball wears the seasonal hat's model once the menu starts, with the
+	// menu's window moved to these dates after its Awake.
 	static bool decorate(DateTime start, DateTime end)
 	{
-		var hat = Scenes.blank<ObjectData>("hat");
-		hat.objectType = ObjectData.ObjectType.Decoration;
-		hat.additions = new[] { new ObjectData.Addition { joint = CountryBallBase.Joint.Top, model = new GameObject("hat model") } };
-		var ball = EngineHost.Build<CountryBallBackground>("ball");
-		EngineHost.Build<DateDecorateSystem>("season", d => {
-			d.startTime = start.ToString("MM-dd");
-			d.endTime = end.ToString("MM-dd");
-			d.list = new[] { new DateDecorateSystem.DecorateItem { decorate = hat, balls = new CountryBallBase[] { ball } } };
-		});
+		UnityAction<Scene, LoadSceneMode> window = null;
+		window = (scene, mode) => {
+			SceneManager.sceneLoaded -= window;
+			var season = find<DateDecorateSystem>();
+			season.startTime = start.ToString("MM-dd");
+			season.endTime = end.ToString("MM-dd");
+		};
+		SceneManager.sceneLoaded += window;
+		SceneManager.LoadScene("menu");
 		frames(1);
-		return Array.Exists(ball.GetComponentsInChildren<Transform>(), t => t.name == "hat model(Clone)");
+		var ball = find<MainMenuController>().avatars[0];
+		return Array.Exists(ball.GetComponentsInChildren<Transform>(), t => t.name == "model(Clone)");
 	}
 
 	[Fact]
 	public void seasonalDecorationsFollowTheirWindowAcrossTheNewYear()
 	{
+		init();
 		var today = DateTime.Now.Date;
 		// Ends the day before it starts: the window crosses the new year and holds today on any date.
 		Assert.True(decorate(today.AddDays(-1), today.AddDays(-2)));
@@ -61,13 +67,12 @@ public class ToolTests : GameTest
 	public void endingTesterRunsTheEndingItFindsToItsEnd()
 	{
 		init();
-		var ending = UnityEngine.Object.Instantiate(Resources.Load<EndingBase>("gameover/vault"));
 		var log = new StringWriter();
 		var console = Console.Out;
 		Console.SetOut(log);
 		try
 		{
-			EngineHost.Build<EndingTester>("tester");
+			SceneManager.LoadScene("ending_tester");
 			seconds(40);
 		}
 		finally { Console.SetOut(console); }
@@ -78,20 +83,19 @@ public class ToolTests : GameTest
 	public void posterToolHidesOneAmericaAndWritesItsPng()
 	{
 		init();
-		var america = MainData.countrySearchList["united_state_america"];
-		var poster = EngineHost.Build<WhereMerica>("poster", w => {
-			w.total = 40;
-			w.america = america;
-			w.waldoHat = MainData.decorationList[0];
-		});
 		var cwd = Directory.GetCurrentDirectory();
 		Directory.SetCurrentDirectory(saveDir);
-		try { seconds(8); }
+		try
+		{
+			SceneManager.LoadScene("poster");
+			seconds(8);
+		}
 		finally { Directory.SetCurrentDirectory(cwd); }
 
+		var poster = find<WhereMerica>();
 		var balls = poster.GetComponentsInChildren<CountryBallBackground>().Where(b => b.transform.parent == poster.transform && b != poster.countrySource).ToArray();
-		Assert.Equal(40, balls.Length);
-		Assert.Single(balls, b => b.getCountry() == america && b.name == "usa");
+		Assert.Equal(poster.total, balls.Length);
+		Assert.Single(balls, b => b.getCountry() == poster.america && b.name == "usa");
 		var png = File.ReadAllBytes(Path.Combine(saveDir, "whereMerica.png"));
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
 		Assert.Equal(2048, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
@@ -101,13 +105,7 @@ public class ToolTests : GameTest
 	public void sandboxSpawnsTheCrisisOfEachButtonAndSpacePauses()
 	{
 		init();
-		var cam = Scenes.camera(new Vector3(0, 0, -200));
-		EngineHost.Build<TestGameController>("sandbox", t => {
-			Scenes.game(t, "test", cam, 60);
-			t.gameSetting = Resources.Load<MainGameSetting>("setting/main");
-			t.upperPanel = Scenes.upperPanel();
-			t.uiLibrary = new TestGameController.UILibrary { crisisButton = EngineHost.Build<Button>("crisis button", b => b.gameObject.AddComponent<Text>()) };
-		});
+		SceneManager.LoadScene("sandbox");
 		frames(2);
 		var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == "crisis button(Clone)").ToArray();
 		Assert.Equal(Resources.LoadAll<CrisisData>("crisis").Select(c => c.name).OrderBy(n => n), buttons.Select(b => b.GetComponent<Text>().text).OrderBy(n => n));
@@ -122,5 +120,10 @@ public class ToolTests : GameTest
 		EngineHost.keysDown.Add(KeyCode.Space);
 		frames(1);
 		Assert.Equal(1, Time.timeScale);
+
+		// A pause asks for the banner, whose events the overlay shows.
+		find<TestGameController>().onPauseTap();
+		frames(1);
+		Assert.Contains(EngineHost.labels, l => l.EndsWith("RequestBannerHandleAdLoaded event received.\n"));
 	}
 }

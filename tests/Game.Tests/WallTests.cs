@@ -101,7 +101,11 @@ public class WallTests : GameTest
 	{
 		openWall();
 		var ball = walker();
-		var tap = new PointerEventData(null) { pressPosition = Camera.main.WorldToScreenPoint(ball.transform.TransformPoint(new Vector3(0, 4, 0))) };
+		// The walker comes from behind the planet: the view turns onto it.
+		var at = ball.transform.TransformPoint(new Vector3(0, 4, 0));
+		Camera.main.transform.position = at.normalized * 200;
+		Camera.main.transform.rotation = Quaternion.LookRotation(-at);
+		var tap = new PointerEventData(null) { pressPosition = Camera.main.WorldToScreenPoint(at) };
 		wall.commonLibrary.dragArea.OnPointerClick(tap);
 		Assert.Equal(1f - 0.25f * 1.5f, ball.hp, 4);
 		for (int i = 0; i < 3; i++) wall.commonLibrary.dragArea.OnPointerClick(tap);

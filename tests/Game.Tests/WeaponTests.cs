@@ -44,6 +44,10 @@ public class WeaponTests : GameTest
 		drag.dragging = true;
 		game.commonLibrary.dragArea.OnPointerClick(drag);
 		Assert.Equal(0.75f, ball.hp, 2);
+		// The ground in front stops a tap aimed at the ball farthest behind the planet.
+		var hidden = CountryBall.list.Where(b => b).OrderBy(b => Vector3.Distance(b.transform.position, Camera.main.transform.position)).Last();
+		game.commonLibrary.dragArea.OnPointerClick(at(hidden.transform.position + hidden.transform.up * 4));
+		Assert.Equal(1f, hidden.hp);
 		Assert.Equal(1, TempData.current.tapRecord);
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Gizmos, GL, Graphics, GUI), not the engine itself.
-// Nothing is drawn: every call does nothing.
+// Nothing is drawn: every call does nothing, but GUI.Label keeps its text for the host to show.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -36,6 +36,6 @@ namespace UnityEngine
         public static Color color;
         public static Matrix4x4 matrix;
 
-        public static void Label(Rect position, string text) { }
+        public static void Label(Rect position, string text) { EngineHost.labels.Add(text); }
     }
 }
