@@ -5,11 +5,13 @@ using System.Globalization;
 using System.IO;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 // The engine host's part: points the engine stand-in at the data and a save folder, fills the scene
-// table, runs the game's load-time methods, loads "launching" and runs frames in real time.
+// table, loads "launching" (or the scene named after the seconds, started directly as the editor does),
+// runs the game's load-time methods once it has woken and runs frames in real time.
 public static class Program
 {
 	public static void Main(string[] args)
@@ -19,9 +21,14 @@ public static class Program
 		EngineHost.persistentDataPath = Path.GetFullPath("save");
 		Directory.CreateDirectory(EngineHost.persistentDataPath);
 		Scenes.fill();
-		SceneManager.LoadScene("launching");
-		EngineHost.Frame(0);
-		EngineHost.RunInitializeOnLoadMethods(typeof(MainData).Assembly);
+		// As the engine does: after the first scene's Awake and before its Start (MainData.SelfInit).
+		UnityAction<Scene, LoadSceneMode> loaded = null;
+		loaded = (s, mode) => {
+			SceneManager.sceneLoaded -= loaded;
+			EngineHost.RunInitializeOnLoadMethods(typeof(MainData).Assembly);
+		};
+		SceneManager.sceneLoaded += loaded;
+		SceneManager.LoadScene(args.Length > 1 ? args[1] : "launching");
 
 		var clock = Stopwatch.StartNew();
 		double last = 0;
@@ -33,13 +40,18 @@ public static class Program
 			show();
 			Thread.Sleep(1000 / 30);
 		}
+		// The run ends as when the player leaves the app: it loses focus for a last frame.
+		EngineHost.ApplicationFocus(false);
+		EngineHost.Frame(0);
+		show();
 	}
 
 	// Nothing draws or plays here, so the screen is told in the console: the active scene, the music
-	// that starts and each text shown that changed.
+	// that starts and each text shown that changed, a Text or a GUI.Label.
 	static string scene;
 	static readonly HashSet<AudioSource> playing = new HashSet<AudioSource>();
 	static readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
+	static readonly List<string> labels = new List<string>();
 
 	static void show()
 	{
@@ -59,5 +71,13 @@ public static class Program
 			shown[text] = text.text;
 			Console.WriteLine("[text] " + text.name + ": " + text.text);
 		}
+		for (int i = 0; i < EngineHost.labels.Count; i++)
+		{
+			string label = EngineHost.labels[i];
+			if (string.IsNullOrEmpty(label) || (i < labels.Count && labels[i] == label)) continue;
+			Console.WriteLine("[text] GUI.Label: " + label);
+		}
+		labels.Clear();
+		labels.AddRange(EngineHost.labels);
 	}
 }

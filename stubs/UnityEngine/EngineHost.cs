@@ -20,6 +20,8 @@ namespace UnityEngine
         public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static readonly HashSet<int> mouseDown = new HashSet<int>();
         public static int touchCount;
+        // The texts that GUI.Label showed in this frame's OnGUI, in call order.
+        public static readonly List<string> labels = new List<string>();
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -39,7 +41,8 @@ namespace UnityEngine
             return c;
         }
 
-        // Placeholders for what a scene or prefab would hold, in every serialized field still null.
+        // Placeholders for what a scene or prefab would hold, in every serialized field still null;
+        // data assets (ScriptableObjects) stay null, for the scene table or the prefab's data to set.
         public static void Fill(object target) { Fill(target, (target as Component)?.gameObject, 0, new HashSet<Type> { target.GetType() }); }
 
         static void Fill(object target, GameObject owner, int depth, HashSet<Type> making)
@@ -59,7 +62,7 @@ namespace UnityEngine
                     }
                     else if (typeof(Object).IsAssignableFrom(type))
                     {
-                        if (!type.IsAbstract) v = Blank(type, f.Name);
+                        if (!type.IsAbstract && !typeof(ScriptableObject).IsAssignableFrom(type)) v = Blank(type, f.Name);
                     }
                     else if (Object.IsSerializableClass(type) && !type.IsAbstract && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                         v = Activator.CreateInstance(type, true);
@@ -155,6 +158,8 @@ namespace UnityEngine
             Animation.SampleAll();
             DG.Tweening.TweenEngine.Update(Time.deltaTime, deltaTime);
             Message("LateUpdate");
+            labels.Clear();
+            Message("OnGUI");
 
             foreach (var d in destroys.ToArray())
                 if (d.at <= Time.time)
@@ -176,9 +181,10 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            // Play ends: live objects get OnDisable and OnDestroy, as when the player quits.
-            foreach (var go in objects.ToArray())
-                if (!go.destroyed && go.tr.parentT == null) DestroyNow(go);
+            // Play ends: live objects get OnDisable and OnDestroy, newest first, as when the player quits.
+            var live = objects.ToArray();
+            for (int i = live.Length - 1; i >= 0; i--)
+                if (!live[i].destroyed && live[i].tr.parentT == null) DestroyNow(live[i]);
             foreach (var go in objects)
             {
                 go.destroyed = true;
@@ -198,6 +204,7 @@ namespace UnityEngine
             touchCount = 0;
             Animation.playing.Clear();
             Physics.Reset();
+            labels.Clear();
             PlayerPrefs.Forget();
             Resources.Clear();
             SceneManager.Reset();

@@ -86,7 +86,7 @@ public class ShopTests : GameTest
 		Assert.Contains(locked[1], MainData.decorationUnlockedList);
 		Assert.Equal(200, (int)MainData.coins);
 		seconds(1.6f);
-		Assert.Single(shop.decorationRoot.GetComponentsInChildren<CountryBallBase>(), d => d.getCountry() == shop.blankCountry);
+		Assert.Single(shop.decorationRoot.GetComponentsInChildren<Transform>(), t => t.name == "model(Clone)");
 		seconds(4);
 		Assert.Equal(locked[1].getTitle(), shop.resultCountryText.text);
 		init();
