@@ -31,7 +31,7 @@ public static class Scenes
 	}
 
 	// A scene's own clip: its length and the events it sends as it plays.
-	public static AnimationClip clip(string name, float length, params AnimationEvent[] events)
+	static AnimationClip clip(string name, float length, params AnimationEvent[] events)
 	{
 		var c = blank<AnimationClip>(name);
 		c.length = length;
@@ -39,7 +39,7 @@ public static class Scenes
 		return c;
 	}
 
-	public static AnimationEvent message(float time, string function, string parameter = null) =>
+	static AnimationEvent message(float time, string function, string parameter = null) =>
 		new AnimationEvent { time = time, functionName = function, stringParameter = parameter };
 
 	public static Camera camera(Vector3 position)
