@@ -70,8 +70,7 @@ public static class Scenes
 			o.usa = EngineHost.Build<CountryBallBackground>("CountryBall", b => b.transform.SetParent(o.transform, false));
 			var intro = o.gameObject.AddComponent<Opening>();
 			intro.animation = o.gameObject.AddComponent<Animation>();
-			intro.animation.clip = blank<AnimationClip>("opening");
-			intro.animation.clip.length = 4;
+			intro.animation.clip = clip("opening", 4);
 			intro.forceName = o.usa.gameObject;
 		});
 	}

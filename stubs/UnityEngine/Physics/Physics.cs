@@ -60,8 +60,9 @@ namespace UnityEngine
                     if (!mine.enabled) continue;
                     foreach (Collider other in all)
                     {
+                        if (!mine.Touches(other)) continue;
                         var otherBody = other.GetComponentInParent<Rigidbody>();
-                        if (otherBody == body || !mine.Touches(other) || !now.Add((mine, other)) || touching.Contains((mine, other))) continue;
+                        if (otherBody == body || !now.Add((mine, other)) || touching.Contains((mine, other))) continue;
                         var contacts = new[] { new ContactPoint { point = other.ClosestPoint(mine.bounds.center) } };
                         var otherObject = otherBody != null ? otherBody.gameObject : other.gameObject;
                         Send(body.gameObject, new Collision { gameObject = otherObject, contacts = contacts });
