@@ -269,6 +269,7 @@ public class Kaiju : MonoBehaviour, IHittable
             else if (damageData.type == DamageData.DamageType.Electric)
             {
                 blowParticle.Stop();
+                animation.Stop();
 
                 if (currentCoroutine != null)
                     StopCoroutine(currentCoroutine);

@@ -78,6 +78,20 @@ public class CrisisTests : GameTest
 		Assert.False(kaiju.blowParticle.isEmitting);
 	}
 
+	[Fact]
+	public void kaijuTaseredEarlyInItsBlowClipKeepsItsBeamOffThroughTheStun()
+	{
+		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("selected_weapons", "taser");
+		var m = GameCoreTests.loadMain();
+		spawn(m, "kaiju");
+		frames(1);
+		var kaiju = find<Kaiju>();
+		for (int i = 0; i < 1200 && !kaiju.animation.IsPlaying(kaiju.blowAnimation.name); i++) frames(1);
+		hit(kaiju);
+		Assert.Equal(1, TempData.current.taserRecord);
+		for (int i = 0; i < 95; i++, frames(1)) Assert.False(kaiju.blowParticle.isEmitting);
+	}
+
 	[Theory]
 	[InlineData("kaiju")]
 	[InlineData("fourth_reich")]

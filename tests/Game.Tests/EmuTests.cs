@@ -184,6 +184,10 @@ public class EmuTests : GameTest
 		var trooper = find<TrooperCountryBall>();
 		waitUntil(() => emulk.action == Emulk.Action.Attack);
 		waitUntil(() => trooper.hp < trooper.hpMax);
+		// After its hit clip the trooper fires back.
+		float emulkHealth = emulk.getHealthRate();
+		seconds(0.9f);
+		Assert.True(emulk.getHealthRate() < emulkHealth);
 
 		Object.Destroy(trooper.gameObject);
 		waitUntil(() => emulk.action == Emulk.Action.Eat);

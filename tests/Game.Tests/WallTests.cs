@@ -31,6 +31,14 @@ public class WallTests : GameTest
 		return ImmigrantBehaviour.list[0].GetComponentInParent<CountryBall>();
 	}
 
+	// The view turns onto a point (the walkers come from behind the planet) and taps it.
+	void tap(Vector3 at)
+	{
+		Camera.main.transform.position = at.normalized * 200;
+		Camera.main.transform.rotation = Quaternion.LookRotation(-at);
+		wall.commonLibrary.dragArea.OnPointerClick(new PointerEventData(null) { pressPosition = Camera.main.WorldToScreenPoint(at) });
+	}
+
 	[Fact]
 	public void openingTellsItsLinesUnlocksWallAndEndsInTheMenu()
 	{
@@ -103,14 +111,10 @@ public class WallTests : GameTest
 	{
 		openWall();
 		var ball = walker();
-		// The walker comes from behind the planet: the view turns onto it.
 		var at = ball.transform.TransformPoint(new Vector3(0, 4, 0));
-		Camera.main.transform.position = at.normalized * 200;
-		Camera.main.transform.rotation = Quaternion.LookRotation(-at);
-		var tap = new PointerEventData(null) { pressPosition = Camera.main.WorldToScreenPoint(at) };
-		wall.commonLibrary.dragArea.OnPointerClick(tap);
+		tap(at);
 		Assert.Equal(1f - 0.25f * 1.5f, ball.hp, 4);
-		for (int i = 0; i < 3; i++) wall.commonLibrary.dragArea.OnPointerClick(tap);
+		for (int i = 0; i < 3; i++) tap(at);
 		frames(3);
 		Assert.False(ball);
 		Assert.Equal(wall.immigrantSource.score, wall.score);
@@ -133,7 +137,7 @@ public class WallTests : GameTest
 	}
 
 	[Fact]
-	public void everyUfoOnTheRingFiresAtTheUsBallAndItsKillCounts()
+	public void everyUfoOnTheRingFiresAtTheUsBallAndTapsOnItsSaucerBringItDown()
 	{
 		openWall();
 		for (int i = 0; i < 3; i++) press(KeyCode.S);
@@ -143,10 +147,11 @@ public class WallTests : GameTest
 		Assert.Equal(1f - ufos[0].shootDamage / wall.wallHpMax, bar, 4);
 		for (int i = 0; i < 600 && !ufos.All(u => u.deathRay.enabled); i++) frames(1);
 		Assert.All(ufos, u => Assert.True(u.deathRay.enabled));
-		foreach (var ufo in ufos) ufo.damage(new DamageData { damage = ufo.hpMax });
+		foreach (var ufo in ufos)
+			for (int i = 0; i < 20 && ufo.getHealthRate() > 0; i++) tap(ufo.entity.position);
+		Assert.Equal(3, TempData.current.crisisFixedRecord);
 		seconds(2.5f);
 		Assert.Empty(SombreroUFO.list);
-		Assert.Equal(3, TempData.current.crisisFixedRecord);
 	}
 
 	[Fact]
