@@ -181,10 +181,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            // Play ends: live objects get OnDisable and OnDestroy, newest first, as when the player quits.
-            var live = objects.ToArray();
-            for (int i = live.Length - 1; i >= 0; i--)
-                if (!live[i].destroyed && live[i].tr.parentT == null) DestroyNow(live[i]);
+            // Play ends: live objects get OnDisable and OnDestroy, as when the player quits.
+            DestroyRoots(go => true);
             foreach (var go in objects)
             {
                 go.destroyed = true;
@@ -209,6 +207,14 @@ namespace UnityEngine
             Resources.Clear();
             SceneManager.Reset();
             DG.Tweening.TweenEngine.Reset();
+        }
+
+        // The root objects that match go newest first, so what reaches an older root while it goes still finds it.
+        internal static void DestroyRoots(Func<GameObject, bool> which)
+        {
+            var live = objects.ToArray();
+            for (int i = live.Length - 1; i >= 0; i--)
+                if (live[i].tr.parentT == null && which(live[i])) DestroyNow(live[i]);
         }
 
         internal static void DestroyNow(Object obj)

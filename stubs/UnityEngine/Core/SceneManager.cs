@@ -90,10 +90,7 @@ namespace UnityEngine.SceneManagement
             if (scene == null || !scene.loaded) return;
             scene.loaded = false;
             loaded.Remove(scene);
-            // The newest objects go first, so what reaches an older root while it goes still finds it.
-            var objects = EngineHost.objects.ToArray();
-            for (int i = objects.Length - 1; i >= 0; i--)
-                if (objects[i].sceneData == scene && objects[i].tr.parentT is null) EngineHost.DestroyNow(objects[i]);
+            EngineHost.DestroyRoots(go => go.sceneData == scene);
             if (active == scene && loaded.Count > 0) active = loaded[0];
         }
     }
