@@ -69,12 +69,12 @@ public class CrisisTests : GameTest
 		spawn(m, "kaiju");
 		frames(1);
 		var kaiju = find<Kaiju>();
-		for (int i = 0; i < 1200 && !kaiju.blowParticle.isEmitting; i++) frames(1);
+		for (int i = 0; i < 1200 && !kaiju.blowParticle.isEmitting; i++, m.happiness = 1) frames(1);
 		var ball = CountryBall.list[0];
 		ball.transform.position = Quaternion.AngleAxis(30, kaiju.transform.right) * kaiju.transform.position;
 		frames(1);
 		Assert.Equal(1 - kaiju.damageShoot.damage, ball.hp, 2);
-		for (int i = 0; i < 40 && kaiju.blowParticle.isEmitting; i++) frames(1);
+		for (int i = 0; i < 40 && kaiju.blowParticle.isEmitting; i++, m.happiness = 1) frames(1);
 		Assert.False(kaiju.blowParticle.isEmitting);
 	}
 
@@ -86,10 +86,10 @@ public class CrisisTests : GameTest
 		spawn(m, "kaiju");
 		frames(1);
 		var kaiju = find<Kaiju>();
-		for (int i = 0; i < 1200 && !kaiju.animation.IsPlaying(kaiju.blowAnimation.name); i++) frames(1);
+		for (int i = 0; i < 1200 && !kaiju.animation.IsPlaying(kaiju.blowAnimation.name); i++, m.happiness = 1) frames(1);
 		hit(kaiju);
 		Assert.Equal(1, TempData.current.taserRecord);
-		for (int i = 0; i < 95; i++, frames(1)) Assert.False(kaiju.blowParticle.isEmitting);
+		for (int i = 0; i < 95; i++, m.happiness = 1, frames(1)) Assert.False(kaiju.blowParticle.isEmitting);
 	}
 
 	[Theory]

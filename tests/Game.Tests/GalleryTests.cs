@@ -124,7 +124,7 @@ public class GalleryTests : GameTest, IDisposable
 		var zone = TimeZoneInfo.CreateCustomTimeZone("test", TimeSpan.Zero, "test", "test");
 		typeof(TimeZoneInfo).GetField("_baseUtcOffset", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(zone, date - DateTime.UtcNow);
 		var cache = typeof(TimeZoneInfo).GetField("s_cachedData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		cache.GetType().GetField("_localTimeZone", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(cache, zone);
+		lock (cache) cache.GetType().GetField("_localTimeZone", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(cache, zone);
 	}
 
 	public new void Dispose()
