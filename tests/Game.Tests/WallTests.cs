@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -36,7 +35,7 @@ public class WallTests : GameTest
 	{
 		Camera.main.transform.position = at.normalized * 200;
 		Camera.main.transform.rotation = Quaternion.LookRotation(-at);
-		wall.commonLibrary.dragArea.OnPointerClick(new PointerEventData(null) { pressPosition = Camera.main.WorldToScreenPoint(at) });
+		wall.commonLibrary.dragArea.OnPointerClick(GameCoreTests.pointer(at));
 	}
 
 	[Fact]
