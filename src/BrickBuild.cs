@@ -43,12 +43,12 @@ public class BrickBuild : MonoBehaviour
                 var n = Instantiate(brickSource);
                 // About 80% of bricks get the main colour and the rest the rare colour.
                 n.sharedMaterial = Random.value<0.8f?mainMaterial:rareMaterial;
-                // With col or row set to 1 these divide by zero and the positions come out as NaN.
-                float p1 = x / (col - 1f);
-                float p2 = y / (row - 1f);
+                // A single column or row stays on the first edge.
+                float p1 = x / Mathf.Max(col - 1f, 1f);
+                float p2 = y / Mathf.Max(row - 1f, 1f);
                 // Odd rows shift by half a column step to give a staggered bond, e.g. col=5 shifts
                 // by an eighth of the bottom edge.
-                var offset = (pt2 - pt1)*(1f/(col-1))*(y%2)/2f;
+                var offset = (pt2 - pt1)*(1f/Mathf.Max(col-1, 1))*(y%2)/2f;
                 var p = Vector3.Lerp(Vector3.Lerp(pt1, pt2, p1), Vector3.Lerp(pt4, pt3, p1), p2)+offset;
                 n.transform.position = p + new Vector3(0, startHeight, 0);
                 // A brick at x=2, y=3 with the default delays starts falling at 2*0.1 + 3*1 + 1 =
@@ -78,9 +78,9 @@ public class BrickBuild : MonoBehaviour
         {
             for (int y = 0; y < row; y++)
             {
-                float p1 = x / (col - 1f);
-                float p2 = y / (row - 1f);
-                var offset = (pt2 - pt1)*(1f/(col-1))*(y%2)/2f;
+                float p1 = x / Mathf.Max(col - 1f, 1f);
+                float p2 = y / Mathf.Max(row - 1f, 1f);
+                var offset = (pt2 - pt1)*(1f/Mathf.Max(col-1, 1))*(y%2)/2f;
                 var p = Vector3.Lerp(Vector3.Lerp(pt1, pt2, p1), Vector3.Lerp(pt4, pt3, p1), p2)+offset;
                 Gizmos.DrawWireCube(p, Vector3.one * 0.1f);
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -58,15 +59,15 @@ public class CoinSpawnModule : MonoBehaviour
 			DateTime dateTime3;
 			if (dateSet.specialTag == "ChineseNewYear")
 			{
-				dateTime2 = DateTime.Parse(dateSet.startTime);
+				dateTime2 = DateTime.Parse(dateSet.startTime, CultureInfo.InvariantCulture);
 				// The end date is extended to its last second, e.g. an end of Feb 10 runs to Feb
 				// 10 23:59:59.
-				dateTime3 = DateTime.Parse(dateSet.endTime).AddDays(1.0).AddSeconds(-1.0);
+				dateTime3 = DateTime.Parse(dateSet.endTime, CultureInfo.InvariantCulture).AddDays(1.0).AddSeconds(-1.0);
 			}
 			else
 			{
-				dateTime2 = DateTime.Parse(dateSet.startTime);
-				dateTime3 = DateTime.Parse(dateSet.endTime).AddDays(1.0).AddSeconds(-1.0);
+				dateTime2 = DateTime.Parse(dateSet.startTime, CultureInfo.InvariantCulture);
+				dateTime3 = DateTime.Parse(dateSet.endTime, CultureInfo.InvariantCulture).AddDays(1.0).AddSeconds(-1.0);
 			}
 			// An end earlier than its start is treated as wrapping into the next year.
 			if (dateTime3 < dateTime2)

@@ -34,18 +34,16 @@ public class CountriesOnFloor : MonoBehaviour
         {
             Vector3 target = new Vector3();
 
-            // Rejection sampling; if num balls with spacing radius cannot fit in the area, this
-            // loop never ends.
-            while (true)
+            // Rejection sampling, given up after 100 tries, so when num balls with spacing radius
+            // cannot fit in the area the last ones keep their last candidate.
+            for (int tries = 0; tries < 100; tries++)
             {
                 target.x = Mathf.Lerp(-area.x / 2, area.x / 2, Random.value);
                 target.z = Mathf.Lerp(-area.y / 2, area.y / 2, Random.value);
                 var hit = false;
                 foreach (var e in countrys)
                 {
-                    // Stored positions are world space while target is local, so spacing only
-                    // holds when this transform sits at the origin unscaled.
-                    if (Vector3.Distance(target, e.transform.position) < radius)
+                    if (Vector3.Distance(target, e.transform.localPosition) < radius)
                     {
                         hit = true;
                         break;

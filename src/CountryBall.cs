@@ -182,7 +182,7 @@ public class CountryBall : CountryBallBase, IHittable {
 			removeTarget = toolInHand;
 		}
 		foreach (var state in GetComponents<RepulsiveObject>()) {
-			if (state.relative is ObjectData) {
+			if (state.relative is ObjectData && state.relative == removeTarget) {
 				Destroy(state);
 			}
 		}

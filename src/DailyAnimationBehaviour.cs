@@ -24,9 +24,7 @@ public class DailyAnimationBehaviour : AdditionalAI
 	{
 		ball.GetComponent<Animation>().Play(animation.name);
 
-		// This checks the Animation on this behaviour's own object, not on ball, so the wait ends
-		// by that object's state.
-		while (GetComponent<Animation>().isPlaying)
+		while (ball.GetComponent<Animation>().isPlaying)
 		{
 			yield return null;
 		}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Applies the decorations while today falls inside a yearly window, such as a holiday.
@@ -15,10 +16,11 @@ public class DateDecorateSystem : MonoBehaviour {
     public string endTime;
     public DecorateItem[] list;
     void Start() {
-        DateTime startDate = DateTime.Parse(startTime);
+        // The dates are month-day, whatever the device's culture.
+        DateTime startDate = DateTime.Parse(startTime, CultureInfo.InvariantCulture);
         DateTime currentDate = DateTime.Now;
         // Makes the end date inclusive up to 23:59:59 of that day.
-        DateTime endDate = DateTime.Parse(endTime).AddDays(1).AddSeconds(-1);
+        DateTime endDate = DateTime.Parse(endTime, CultureInfo.InvariantCulture).AddDays(1).AddSeconds(-1);
         if (endDate < startDate) {
             // A window that crosses New Year moves its end into the next year, e.g. Dec 20 to Jan
             // 5.

@@ -67,9 +67,8 @@ public class Drone : MonoBehaviour
         transform.rotation = Quaternion.LookRotation(position - transform.position, targetPosition);
         transform.position = position;
 
-        // shootTiming is compared with the raw timer in seconds, not normalised time, despite its
-        // 0 to 1 range.
-        if (timer > shootTiming && !didShoot)
+        // shootTiming is a share of the flight, compared with the normalised time.
+        if (t > shootTiming && !didShoot)
         {
             didShoot = true;
             var missile = Instantiate(missileSource);

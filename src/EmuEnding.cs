@@ -107,6 +107,8 @@ public class EmuEnding : EndingBase {
             while (Time.realtimeSinceStartup - timer < 2f && !Input.GetMouseButtonDown(0)) {
                 yield return null;
             }
+            // One frame on, so the same click does not end the second half too.
+            yield return null;
             //カメラ切り替え
             if (time % 2 == 0) {
                 for (int i = 0; i < playerCameras.Length; i++) {

@@ -181,6 +181,8 @@ public class EmuEntity : MonoBehaviour ,IHittable
     }
 
     public void damage(DamageData damageData){
+        // Destroy is deferred, so a dead bird can still be hit in the same frame.
+        if (hp <= 0) return;
         var feathorNum = 2;
 
         hp -= damageData.damage;

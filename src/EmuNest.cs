@@ -137,7 +137,8 @@ public class EmuNest : MonoBehaviour,IHittable
     }
     
     public void damage(DamageData damageData){
-        
+        // Destroy is deferred, so a destroyed nest can still be hit in the same frame.
+        if (hp <= 0) return;
         var feathorNum = 2;
 
         hp -= damageData.damage;

@@ -152,7 +152,6 @@ public class EnemyNuke : AdditionalAI
             }
         }
         GameController.instance.changeHappiness(-happiness);
-        ball.doNextAction();
     }
 
     public void animationMessage(string msg)

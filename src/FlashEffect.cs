@@ -43,7 +43,9 @@ public class FlashEffect : MonoBehaviour
 
         if (renderer == null)
         {
-            // Destroy takes effect at frame end, so Start still runs on and creates the material.
+            // Destroy takes effect at frame end, so Update is switched off at once; Start still
+            // runs on and creates the material.
+            enabled = false;
             Destroy(this);
         }
 

@@ -32,6 +32,8 @@ public class FlashingOutline : MonoBehaviour
         }
         if (material == null)
         {
+            // Destroy is deferred, so Update is switched off at once.
+            enabled = false;
             Destroy(this);
         }
         r.sharedMaterials = materials;

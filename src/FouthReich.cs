@@ -332,8 +332,9 @@ public class FouthReich : CountryBallBase, IHittable
         while (time > 0)
         {
             time -= Time.deltaTime;
-            // Step is angle over time left, which spreads the turn evenly across the jump clip.
-            transform.rotation = Quaternion.RotateTowards(transform.rotation, target, speed / time * Time.deltaTime);
+            // Step is angle over time left, which spreads the turn evenly across the jump clip; the
+            // last frame, past the clip's end, takes the whole rest.
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, target, speed / Mathf.Max(time, Time.deltaTime) * Time.deltaTime);
             yield return null;
         }
         while (GetComponent<Animation>().isPlaying)

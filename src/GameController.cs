@@ -404,7 +404,7 @@ public class GameController : MonoBehaviour
         else
         {
             var textList = new List<string>(TextManager.GetList(listName, "common"));
-            var textList2 = TextManager.GetList(this.name, MainData.avatarCountry.name);
+            var textList2 = MainData.avatarCountry ? TextManager.GetList(this.name, MainData.avatarCountry.name) : null;
             if (textList2 != null)
                 textList.AddRange(textList2);
             commonLibrary.upperTextBubble.showText(textList[UnityEngine.Random.Range(0, textList.Count)], english: true);

@@ -89,7 +89,7 @@ public class GameOverController : MonoBehaviour
         print("gameoverType: " + MainData.gameoverType);
 
         // Maps the game-over type to an ending prefab under Resources/gameover; types not listed
-        // leave the key empty.
+        // leave the key empty, and with no ending the result shows at once.
         switch (MainData.gameoverType)
         {
             case MainData.GameOverType.NotEnoughPopulation:
@@ -140,11 +140,13 @@ public class GameOverController : MonoBehaviour
             print("endingReal");
             print("ending: " + ending);
             
-            ending = Instantiate(ending);
+            if (ending)
+                ending = Instantiate(ending);
         }
         
         // The ending belongs to the gameover scene so it is unloaded with it.
-        SceneManager.MoveGameObjectToScene(ending.gameObject, SceneManager.GetSceneByName("gameover"));
+        if (ending)
+            SceneManager.MoveGameObjectToScene(ending.gameObject, SceneManager.GetSceneByName("gameover"));
 
         if (!MainData.gameoverPreview)
         {
@@ -161,7 +163,10 @@ public class GameOverController : MonoBehaviour
             }
         }
 
-        ending.startAnimation(this);
+        if (ending)
+            ending.startAnimation(this);
+        else
+            showResult();
 
         if(TempData.current != null)
             scoreCache = Mathf.RoundToInt(TempData.current.scoreRecord);

@@ -156,7 +156,9 @@ public class Kaiju : MonoBehaviour, IHittable
 
             transform.position = transform.up * GameController.instance.planet.radius;
 
-            movePerSecond = Vector3.Distance(lastPosition, transform.position) / Time.deltaTime;
+            // A paused frame (deltaTime 0) keeps the last speed.
+            if (Time.deltaTime > 0)
+                movePerSecond = Vector3.Distance(lastPosition, transform.position) / Time.deltaTime;
 
             lastPosition = transform.position;
 

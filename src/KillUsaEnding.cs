@@ -175,5 +175,6 @@ public class KillUsaEnding : EndingBase {
         foreach (CountryBallBase b in balls) {
             Destroy(b.gameObject);
         }
+        if (franceBall) Destroy(franceBall.gameObject);
     }
 }

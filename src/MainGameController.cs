@@ -419,6 +419,8 @@ public class MainGameController : GameController {
                         cList.Add(new int[] { i, 1 });
                     }
                 }
+                // A leftover below every crisis level ends the wave.
+                if (cList.Count == 0) break;
 
                 //任选一波攻击
                 int[] selected = cList[UnityEngine.Random.Range(0, cList.Count)];

@@ -213,7 +213,7 @@ public class MenuShopController : MonoBehaviour
 
 		// sound
 		MusicSoundController.playMusic(null);
-		drawSoundSource = gameObject.AddComponent<AudioSource>();
+		if (!drawSoundSource) drawSoundSource = gameObject.AddComponent<AudioSource>();
 		drawSoundSource.volume = MusicSoundController.musicVolume;
 		drawSoundSource.clip = drawSound;
 		drawSoundSource.loop = true;
@@ -264,7 +264,7 @@ public class MenuShopController : MonoBehaviour
 
 		// sound
 		MusicSoundController.playMusic(null);
-		drawSoundSource = gameObject.AddComponent<AudioSource>();
+		if (!drawSoundSource) drawSoundSource = gameObject.AddComponent<AudioSource>();
 		drawSoundSource.volume = MusicSoundController.musicVolume;
 		drawSoundSource.clip = drawSound;
 		drawSoundSource.loop = true;

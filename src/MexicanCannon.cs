@@ -143,12 +143,13 @@ public class MexicanCannon : MonoBehaviour, IHittable {
         yield return null;
     }
     public void onShoot() {
+        // The target may have died or left range while the shoot clip played.
+        if (!target) return;
         MusicSoundController.playSound(shotSFX,1);
         shootParticle.Play();
         MexicanCannonTaco taco = Instantiate(tacoSource);
         taco.transform.position = shootPoint.position;
-        // A tiny random rotation (0.2% toward a random one) scatters the aim point; target must
-        // still be set when this fires.
+        // A tiny random rotation (0.2% toward a random one) scatters the aim point.
         taco.shootTo(Quaternion.Lerp(Quaternion.identity,Random.rotation,0.002f) * target.transform.position,target);
     }
 }

@@ -22,9 +22,9 @@ public class MusicSoundController
 		{
 			if (value == 0)
 			{
-				currentMusic.Stop();
+				if (currentMusic) currentMusic.Stop();
 			}
-			else
+			else if (currentMusic)
 			{
 				if (!currentMusic.isPlaying)
 				{
@@ -82,6 +82,7 @@ public class MusicSoundController
 			{
 				DOTween.Kill(currentMusic);
 				currentMusic.DOFade(0, currentMusic.volume);
+				Object.Destroy(currentMusic, currentMusic.volume);
 			}
 
 			AudioSource audioSource = instance.AddComponent<AudioSource>();

@@ -68,6 +68,7 @@ public class NewWorldOrder : MonoBehaviour, IHittable
     public Transform rocketFire;
     Quaternion leftLeverOriRot;
     Quaternion rightLeverOriRot;
+    Vector3 upperOriPos;
 
     public TinyMissile missileSource;
     public GameObject[] minigunHitEffect;
@@ -117,14 +118,15 @@ public class NewWorldOrder : MonoBehaviour, IHittable
     }
 
     /// <summary>
-    /// Lever rotations are cached here rather than in Awake, so they are taken again each time the
-    /// object is enabled.
+    /// Lever rotations and the upper body's position are cached here rather than in Awake, so they
+    /// are taken again each time the object is enabled.
     /// </summary>
     private void OnEnable()
     {
         rocketFire.gameObject.SetActive(false);
         leftLeverOriRot = leftLever.localRotation;
         rightLeverOriRot = rightLever.localRotation;
+        upperOriPos = upper.localPosition;
 
         doNextAction();
 
@@ -261,7 +263,7 @@ public class NewWorldOrder : MonoBehaviour, IHittable
         while (time > 0)
         {
             time -= Time.deltaTime;
-            transform.rotation = Quaternion.RotateTowards(transform.rotation, target, speed / time * Time.deltaTime);
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, target, speed / Mathf.Max(time, Time.deltaTime) * Time.deltaTime);
             yield return null;
         }
 
@@ -440,8 +442,8 @@ public class NewWorldOrder : MonoBehaviour, IHittable
 
     /// <summary>
     /// Stun: the boss jitters within ±10 degrees of its cached rotation for 10 s. Then it resumes
-    /// the action chain. Looping sounds are stopped, because the interrupted action never reaches
-    /// its own Stop calls.
+    /// the action chain. Looping sounds are stopped, the upper body raised and the rocket flame put
+    /// out, because the interrupted action never reaches its own Stop calls.
     /// </summary>
     IEnumerator doShock()
     {
@@ -449,6 +451,8 @@ public class NewWorldOrder : MonoBehaviour, IHittable
 
         soundLibrary.minigun.Stop();
         soundLibrary.shift.Stop();
+        upper.DOLocalMoveY(upperOriPos.y, 0.2f);
+        rocketFire.gameObject.SetActive(false);
 
         Quaternion rotCache = transform.rotation;
         while (time > 0)

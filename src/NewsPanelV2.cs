@@ -39,10 +39,12 @@ public class NewsPanelV2 : MonoBehaviour
 	{
 		if (!isLoaded && www != null && www.isDone)
 		{
+			// Set first, so a failed request or a bad entry is read once and not every frame.
+			isLoaded = true;
 			var dict = MiniJSON.jsonDecode(www.text) as Hashtable;
-			var data = dict["data"] as ArrayList;
+			var data = dict != null ? dict["data"] as ArrayList : null;
 
-			foreach (var e in data)
+			foreach (var e in data ?? new ArrayList())
 			{
 				var dict2 = e as Hashtable;
 
@@ -65,8 +67,6 @@ public class NewsPanelV2 : MonoBehaviour
 			{
 				show();
 			}
-
-			isLoaded = true;
 		}
 	}
 
@@ -98,9 +98,11 @@ public class NewsPanelV2 : MonoBehaviour
 
 	IEnumerator LoadImage(NewsPanelV2Item item, string imgLink)
 	{
-		WWW www = new WWW(url + imgLink);
-		yield return www;
+		using (WWW www = new WWW(url + imgLink))
+		{
+			yield return www;
 
-		item.image.texture = www.texture;
+			item.image.texture = www.texture;
+		}
 	}
 }

@@ -33,7 +33,8 @@ public class Projectile : MonoBehaviour
 		{
 			Vector3 last = transform.position;
 
-			timer += Time.deltaTime;
+			// Clamped, so the last frame lands on the end position with the bump back at zero.
+			timer = Mathf.Min(timer + Time.deltaTime, throwDuration);
 
 			Quaternion rot = Quaternion.Lerp(
 				Quaternion.LookRotation(startPosition),

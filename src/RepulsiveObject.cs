@@ -33,10 +33,14 @@ public class RepulsiveObject : MonoBehaviour {
         list.Remove(this);
     }
     public void damage(float value) {
+        // Destroy is deferred, so a later hit in the same frame finds hp already spent.
+        if (hp <= 0) return;
         hp -= value;
         if (hp <= 0) {
-            GameController.instance.score += data.score;
-            GameController.instance.changeHappiness(data.happinessEarn);
+            if (data) {
+                GameController.instance.score += data.score;
+                GameController.instance.changeHappiness(data.happinessEarn);
+            }
             Instantiate(Resources.Load("Prefabs/Smoke"), transform.position + transform.up * 4, Quaternion.identity);
             // Destroys only this component, so a country crisis leaves the country in place;
             // OnDisable drops it from the list.

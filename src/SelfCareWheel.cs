@@ -24,9 +24,8 @@ public class SelfCareWheel : MonoBehaviour
         Vector3 direction = Vector3.Cross(transform.parent.rotation * axis, Vector3.down);
         Vector3 touchPoint = referencePoint ? referencePoint.position : transform.position + Vector3.down*radius;
         float sign = Mathf.Sign(Vector3.Dot(touchPoint - lastTouchPoint, direction));
-        // Angle equals distance / (pi * r) * 360, twice the angle for true rolling, where one turn
-        // covers 2 * pi * r; for r = 1 and distance pi the wheel turns 360 degrees.
-        transform.localRotation = Quaternion.Euler(Vector3.Distance(touchPoint,lastTouchPoint)/Mathf.PI/radius * 360*sign,0,0) * transform.localRotation;
+        // Rolling: one turn covers 2 * pi * r; for r = 1 and distance pi the wheel turns 180 degrees.
+        transform.localRotation = Quaternion.Euler(Vector3.Distance(touchPoint,lastTouchPoint)/2/Mathf.PI/radius * 360*sign,0,0) * transform.localRotation;
         if (test != Time.frameCount)
         {
             test = Time.frameCount;

@@ -71,7 +71,7 @@ public class SombreroUFO : MonoBehaviour, IHittable {
                 }
             }
             if (attackingTarget) {
-                StartCoroutine(doAttack(attackingTarget));
+                StartCoroutine("doAttack", attackingTarget);
             }
         }
     }
@@ -180,8 +180,7 @@ public class SombreroUFO : MonoBehaviour, IHittable {
 
         if (hp <= 0) {
 
-            // Stopping by name only affects coroutines started by name; doAttack is started by
-            // reference.
+            // doShock and doAttack are started by name, so stopping them by name ends them.
             StopCoroutine("doShock");
             StopCoroutine("doGetClose");
             StopCoroutine("doAttack");

@@ -71,9 +71,10 @@ public class TestGameController : GameController {
         happiness -= reducePerSecond * Time.deltaTime * Mathf.Lerp(0.5f, 1f, getLearningOffset());
         // Measurement mode: shows this frame's drain as a per-second rate and resets happiness, so
         // it never accumulates. For example, a 0.002 drop over 0.02 s gives 0.1/s, shown as 0.9. A
-        // paused frame (deltaTime 0) divides by zero.
+        // paused frame (deltaTime 0) keeps the bar as it was.
         if (happinessPerSecond) {
-            upperPanel.happinessBar.value = 1 - (1 - happiness) / Time.deltaTime;
+            if (Time.deltaTime > 0)
+                upperPanel.happinessBar.value = 1 - (1 - happiness) / Time.deltaTime;
             happiness = 1;
         } else {
             upperPanel.happinessBar.reducing = reducePerSecond > 0;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
@@ -31,13 +32,11 @@ public class TinyMissile : MonoBehaviour
         DOTween.To (() => p, 
             (float pNewValue) =>
             {
-                // Position is computed from the previous p before p is updated, so each frame lags
-                // one step behind the tween value.
+                p = pNewValue;
+
                 transform.position = Vector3.Lerp (
                     Vector3.Lerp (startPos, controlPos, p), 
                     Vector3.Lerp (controlPos, endPos, p), p);
-
-                p = pNewValue;
             }, 1, duration)
             .SetEase(Ease.Linear)
             .OnComplete(delegate () {
@@ -63,14 +62,15 @@ public class TinyMissile : MonoBehaviour
                     GameController.DoDamageModify (this, experiencedDamage);
                 }
                 
+                // A target with several colliders within the radius is hit once.
+                var hitList = new List<IHittable>();
                 foreach (Collider item in cols)
                 {
-                    // Every collider of the same hittable within the radius calls damage, so a
-                    // target with several colliders is hit once per collider.
                     IHittable hittable = (IHittable)item.GetComponentInParent (typeof (IHittable));
 
-                    if (hittable != null)
+                    if (hittable != null && !hitList.Contains(hittable))
                     {
+                        hitList.Add(hittable);
                         hittable.damage (experiencedDamage);
                     }
                 }

@@ -235,9 +235,9 @@ public class WallGameController : GameController
                     if (temp < min) min = temp;
                 }
                 // Closest saucer angle from the camera direction: 30 degrees or less gives full
-                // volume and 180 gives 0.3. Below 30 the lerp parameter is negative and clamps to
-                // 1.
-                ufoAudio.volume = Mathf.Lerp(1f, 0.3f, (min - 30f) / 150f);
+                // volume and 180 gives 0.3, both scaled by the sound volume. Below 30 the lerp
+                // parameter is negative and clamps to 1.
+                ufoAudio.volume = Mathf.Lerp(1f, 0.3f, (min - 30f) / 150f) * MusicSoundController.soundVolume;
             }
             else
             {

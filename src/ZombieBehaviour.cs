@@ -64,7 +64,7 @@ public class ZombieBehaviour : AdditionalAI, IHitFilter
                     }
                 );
 
-            return ball.StartCoroutine(doChase(ball, innocentList[0]));
+            return ball.StartCoroutine(doChase(ball, (CountryBall)list[0][0]));
         }
 
         return ball.StartCoroutine(doIdle(ball));
@@ -147,7 +147,7 @@ public class ZombieBehaviour : AdditionalAI, IHitFilter
 
             foreach (var item in CountryBall.list)
             {
-                if (ball == this)
+                if (item == ball)
                     continue;
 
                 // Any innocent ball within 12 units becomes the victim; any other ball within
@@ -197,11 +197,11 @@ public class ZombieBehaviour : AdditionalAI, IHitFilter
 
             MusicSoundController.playSound(apocalypse.attackSFX, 1);
 
-            // The bite lands 0.3 seconds into the animation; the victim may have been destroyed
-            // during that wait.
+            // The bite lands 0.3 seconds into the animation; the victim may have been destroyed,
+            // or bitten by another zombie, during that wait.
             yield return new WaitForSeconds(0.3f);
 
-            if (victom != null)
+            if (victom != null && victom.isInnocent())
             {
                 apocalypse.createZombie(victom);
             }

@@ -24,6 +24,7 @@ namespace bririnor
 			if (frame != Time.frameCount)
 			{
 				gameobjects.Clear();
+				frame = Time.frameCount;
 			}
 			if (!gameobjects.Contains(this))
 			{
@@ -41,6 +42,7 @@ namespace bririnor
 			if (frame != Time.frameCount)
 			{
 				gameobjects.Clear();
+				frame = Time.frameCount;
 			}
 			if (!gameobjects.Contains(this))
 			{

@@ -55,15 +55,17 @@ public class WeaponTests : GameTest
 	public void droneStrikesTheTappedGroundAfterItsFlight()
 	{
 		var drone = play<DroneSystem>("drone");
+		// The ball stands still on the tapped spot while the drone flies over it.
+		ball.StopCoroutine(ball.currentCoroutine);
 		tap();
 		tap();
 		Assert.Equal(1, TempData.current.droneRecord);
 		Assert.True(drone.getProgress() < 0.1f);
 		Assert.Equal(1f, ball.hp);
-		seconds(2);
+		seconds(3);
 		Assert.True(ball.hp < 0.1f);
 		Assert.True(drone.getProgress() >= 1);
-		seconds(2);
+		seconds(1);
 		Assert.Empty(Drone.list);
 	}
 

@@ -59,7 +59,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine, null);
 
-        public Coroutine StartCoroutine(string methodName)
+        public Coroutine StartCoroutine(string methodName, object value = null)
         {
             var m = FindMethod(GetType(), methodName);
             if (m == null)
@@ -67,7 +67,7 @@ namespace UnityEngine
                 Debug.LogError("StartCoroutine: " + GetType().Name + " has no method " + methodName);
                 return null;
             }
-            return EngineHost.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
+            return EngineHost.StartCoroutine(this, (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }), methodName);
         }
 
         public void StopCoroutine(Coroutine routine)

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -41,6 +41,9 @@ namespace UnityEngine
         public string error { get { return done ? err : null; } }
         public byte[] bytes { get { return done ? data : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
+
+        // Lets go of what was downloaded.
+        public void Dispose() { data = new byte[0]; tex = null; }
 
         // A blank texture of the image's size (read from a PNG or JPEG header, else 2x2); the pixels
         // are not decoded.
