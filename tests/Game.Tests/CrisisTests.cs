@@ -52,6 +52,8 @@ public class CrisisTests : GameTest
 		if (healthBar) Assert.Equal(1 - 0.25f / data.hp, ui.bar.fillAmount, 3);
 		float happiness = m.happiness;
 		for (int i = 0; i < 100 && ro.hp > 0; i++) hit(target);
+		// One more hit in the same frame, before the crisis goes, pays nothing more.
+		hit(target);
 		Assert.Equal(data.score, m.score);
 		Assert.Equal(Mathf.Min(1, happiness + data.happinessEarn), m.happiness, 4);
 		seconds(10);
@@ -201,12 +203,16 @@ public class CrisisTests : GameTest
 		Assert.Null(thrower.GetComponentInChildren<EnemyNuke>());
 		var start = nuke.transform.position;
 		float before = 0, far = 0;
+		Coroutine action = null;
 		for (int i = 0; i < 50 && nuke; i++)
 		{
 			far = Mathf.Max(far, Vector3.Distance(start, nuke.transform.position));
 			before = m.happiness;
+			action = thrower.currentCoroutine;
 			frames(1);
 		}
+		// The landing leaves the thrower's own action running.
+		Assert.Same(action, thrower.currentCoroutine);
 		Assert.True(far > 20);
 		Assert.Equal(1, count("explosionSource(Clone)"));
 		Assert.InRange(before - m.happiness, 0.045f, 0.05f);

@@ -165,4 +165,18 @@ public class GameOverTests : GameTest
 		}
 		Assert.Equal("9999", find<GameOverController>().resultPanel.score.text);
 	}
+
+	[Fact]
+	public void endingTestOfATypeWithNoEndingShowsTheResultAtOnce()
+	{
+		init();
+		SceneManager.LoadScene("menu");
+		frames(1);
+		find<MainMenuController>().onSettingsTap();
+		find<MenuController>().onEndingTest((int)MainData.GameOverType.Normal);
+		frames(1);
+		Assert.Null(find<EndingBase>());
+		Assert.True(find<GameOverController>().resultPanel.root.activeSelf);
+		Assert.Equal("9999", find<GameOverController>().resultPanel.score.text);
+	}
 }

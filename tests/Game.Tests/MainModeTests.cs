@@ -104,6 +104,21 @@ public class MainModeTests : GameTest
 	}
 
 	[Fact]
+	public void waveBudgetBelowEveryCrisisLevelSpawnsOnceItHasGrown()
+	{
+		// A main scene with only the crises of level 2 and up, above the first waves' budgets.
+		var main = EngineHost.scenes["main"];
+		EngineHost.scenes["main"] = () => {
+			main();
+			var g = find<MainGameController>();
+			g.crisises = g.crisises.Where(c => c.level >= 2).ToArray();
+		};
+		loadMain();
+		seconds(25);
+		Assert.Single(RepulsiveObject.list);
+	}
+
+	[Fact]
 	public void crisisComicOpensOnItsFirstSightingOnly()
 	{
 		var m = loadMain();
