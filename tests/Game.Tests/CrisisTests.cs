@@ -116,6 +116,21 @@ public class CrisisTests : GameTest
 	}
 
 	[Fact]
+	public void newWorldOrderStunnedWhileDuckedStandsUpWithItsRocketOut()
+	{
+		var m = GameCoreTests.loadMain();
+		spawn(m, "new_world_order");
+		frames(1);
+		var boss = find<NewWorldOrder>();
+		float top = boss.upper.localPosition.y;
+		for (int i = 0; i < 1200 && boss.upper.localPosition.y > top - 0.5f; i++, m.happiness = 1) frames(1);
+		boss.damage(new DamageData { damage = 0.25f, type = DamageData.DamageType.Electric });
+		for (int i = 0; i < 5; i++, m.happiness = 1) frames(1);
+		Assert.Equal(top, boss.upper.localPosition.y, 3);
+		Assert.False(boss.rocketFire.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void zombiesSpreadByBitingTakeMoreDamageWithoutSinAndTheLastEndsIt()
 	{
 		var m = GameCoreTests.loadMain();

@@ -154,6 +154,21 @@ public class WallTests : GameTest
 	}
 
 	[Fact]
+	public void ufoBroughtDownWhileChargingNeverFires()
+	{
+		openWall();
+		press(KeyCode.S);
+		var ufo = SombreroUFO.list[0];
+		// It starts to charge in the frame that brings the US ball into its range.
+		for (int i = 0; i < 600 && Vector3.Distance(ufo.transform.position, wall.us.transform.position) >= ufo.hitRange; i++) frames(1);
+		for (int i = 0; i < 20 && ufo.getHealthRate() > 0; i++) tap(ufo.entity.position);
+		Assert.True(ufo.getHealthRate() <= 0);
+		seconds(3);
+		Assert.Equal(1f, bar);
+		Assert.False(ufo);
+	}
+
+	[Fact]
 	public void cannonStopsInRangeOfTheUsBallAndItsTacoHurtsTheWallButNotItself()
 	{
 		openWall();
@@ -163,6 +178,22 @@ public class WallTests : GameTest
 		Assert.Equal(1f - cannon.tacoSource.damage.damage / wall.wallHpMax, bar, 4);
 		Assert.Equal(1f, cannon.getHealthRate());
 		Assert.InRange(Vector3.Distance(cannon.transform.position, wall.us.transform.position), 20 + 5, cannon.hitRange);
+	}
+
+	[Fact]
+	public void cannonWhoseTargetLeavesRangeDuringItsShotFiresNothing()
+	{
+		openWall();
+		press(KeyCode.F);
+		var cannon = find<MexicanCannon>();
+		cannon.transform.position = Quaternion.Euler(25, 0, 0) * Vector3.up * 60;
+		var clip = cannon.GetComponent<Animation>();
+		for (int i = 0; i < 100 && !clip.isPlaying; i++) frames(1);
+		Assert.True(clip.isPlaying);
+		cannon.transform.position = Vector3.down * 60;
+		seconds(3);
+		// A taco that was never thrown has no target.
+		Assert.DoesNotContain(Object.FindObjectsOfType<MexicanCannonTaco>(), taco => taco.target == null);
 	}
 
 	[Fact]
