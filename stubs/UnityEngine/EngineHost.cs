@@ -190,6 +190,7 @@ namespace UnityEngine
             }
             objects.Clear();
             behaviours.Clear();
+            Object.nextId = 0;
             coroutines.Clear();
             destroys.Clear();
             sceneOps.Clear();

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        static int nextId;
+        internal static int nextId;
         [NonSerialized] readonly int id = ++nextId;
         [NonSerialized] internal bool destroyed;
         string objName;
