@@ -40,11 +40,10 @@ public class MexicanCannonTaco : Projectile {
 
         WallGameController wallMain = GameController.getInstance<WallGameController>();
         // A target with several colliders within the blast is hit once.
-        var hitList = new List<IHittable>();
+        var hitList = new HashSet<IHittable>();
         foreach (Collider col in Physics.OverlapSphere(transform.position,20)) {
             var hittable = (IHittable)col.GetComponentInParent(typeof(IHittable));
-            if (hittable != null && !hitList.Contains(hittable)) {
-                hitList.Add(hittable);
+            if (hittable != null && hitList.Add(hittable)) {
                 MonoBehaviour mono = (MonoBehaviour)hittable;
                 // The player's base takes damage through the controller's health, not IHittable.
                 if (wallMain && wallMain.us.gameObject == mono.gameObject) {

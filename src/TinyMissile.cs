@@ -63,14 +63,13 @@ public class TinyMissile : MonoBehaviour
                 }
                 
                 // A target with several colliders within the radius is hit once.
-                var hitList = new List<IHittable>();
+                var hitList = new HashSet<IHittable>();
                 foreach (Collider item in cols)
                 {
                     IHittable hittable = (IHittable)item.GetComponentInParent (typeof (IHittable));
 
-                    if (hittable != null && !hitList.Contains(hittable))
+                    if (hittable != null && hitList.Add(hittable))
                     {
-                        hitList.Add(hittable);
                         hittable.damage (experiencedDamage);
                     }
                 }
