@@ -29,8 +29,7 @@ namespace bririnor
 			if (!gameobjects.Contains(this))
 			{
 				gameobjects.Add(this);
-				GameObject[] array = list;
-				foreach (GameObject gObj in array)
+				foreach (GameObject gObj in list)
 				{
 					setActive(gObj, positive);
 				}
@@ -47,8 +46,7 @@ namespace bririnor
 			if (!gameobjects.Contains(this))
 			{
 				gameobjects.Add(this);
-				GameObject[] array = list;
-				foreach (GameObject gObj in array)
+				foreach (GameObject gObj in list)
 				{
 					setActive(gObj, !positive);
 				}
@@ -57,7 +55,7 @@ namespace bririnor
 
 		private static void setActive(GameObject gObj, bool value)
 		{
-			if (!(gObj == null))
+			if (gObj != null)
 			{
 				if (value)
 				{
