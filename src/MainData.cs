@@ -283,11 +283,11 @@ public class MainData : MonoBehaviour {
 				// Each version part is weighted by 0.01 per position, e.g. "1.2.3" gives 1 + 0.02
 				// + 0.0003 = 1.0203; parts of 100 or more overlap the next part. The result is
 				// only logged.
-				numLast += float.Parse (arrayLast [i])*Mathf.Pow (0.1f, (float)i * 2f);
+				numLast += float.Parse (arrayLast [i])*Mathf.Pow (0.1f, i * 2f);
 			}
 			float numCurrent = 0f;
 			for (int i = 0; i < arrayCurrent.Length; i++) {
-				numCurrent += float.Parse (arrayCurrent [i])*Mathf.Pow (0.1f, (float)i * 2f);
+				numCurrent += float.Parse (arrayCurrent [i])*Mathf.Pow (0.1f, i * 2f);
 			}
 			print("version compare: "+numLast+"->"+numCurrent);
 		}
@@ -347,8 +347,8 @@ public class MainData : MonoBehaviour {
 		string[] unlockedWeapons = ObscuredPrefs.GetString ("unlocked_weapons").Split(',');
 		weaponUnlockedList = new List<PlayerWeaponData> ();
 		foreach (var item in weaponList) {
-			foreach (var item2 in unlockedWeapons) {
-				if (item2 == item.name) {
+			foreach (var weaponName in unlockedWeapons) {
+				if (weaponName == item.name) {
 					weaponUnlockedList.Add (item);
 					break;
 				}
@@ -390,7 +390,7 @@ public class MainData : MonoBehaviour {
 		decorationUnlockedList = new List<ObjectData> ();
 		string[] unlockedDecorations = ObscuredPrefs.GetString ("unlocked_decorations").Split (',');
 		foreach (var item in unlockedDecorations) {
-			ObjectData data = decorationAllList.Find (data2 => data2.name == item);
+			ObjectData data = decorationAllList.Find (decoration => decoration.name == item);
 			if (data!=null) {
 				decorationUnlockedList.Add (data);
 			}
@@ -532,11 +532,9 @@ public class MainData : MonoBehaviour {
     /// chance, e.g. chance 2 gives 9.
     /// </summary>
     public static void setRandomDecorationOnCountry(CountryBallBase ball) {
-        List<ObjectData> cacheList = new List<ObjectData>();
         CountryData country = ball.getCountry();
-        cacheList = decorationList;
         WeightedRandom<ObjectData> wr = new WeightedRandom<ObjectData>();
-        wr.AddRange(cacheList, objData=>1f);
+        wr.AddRange(decorationList, objData=>1f);
         if (country.equips != null) {
             foreach (var item in country.equips) {
                 wr.Set(item.data, Mathf.Pow(3f, item.chance));
@@ -547,11 +545,9 @@ public class MainData : MonoBehaviour {
     }
 
     public static void setRandomEquipmentOnCountry(CountryBallBase ball) {
-        List<ObjectData> cacheList = new List<ObjectData>();
         CountryData country = ball.getCountry();
-        cacheList = equipmentList;
         WeightedRandom<ObjectData> wr = new WeightedRandom<ObjectData>();
-        wr.AddRange(cacheList, objData=>1f);
+        wr.AddRange(equipmentList, objData=>1f);
 
         // Unlike the decoration variant, a null equips array throws here.
         foreach (var item in country.equips) {
