@@ -105,14 +105,14 @@ public class MenuController : MonoBehaviour
 
         
 
-    public void changeMusicVolume(float num)
+    public void changeMusicVolume(float volume)
     {
-        MusicSoundController.musicVolume = num;
+        MusicSoundController.musicVolume = volume;
     }
 
-    public void changeSoundVolume(float num)
+    public void changeSoundVolume(float volume)
     {
-        MusicSoundController.soundVolume = num;
+        MusicSoundController.soundVolume = volume;
     }
     
 }

@@ -93,9 +93,9 @@ public class TempData
 		MainData.problemSolves += current.crisisFixedRecord;
 	}
 
-	void pushValueTosave(string key, int num){
+	void pushValueTosave(string key, int amount){
 		// Missing keys start from 0.
-		ObscuredPrefs.SetInt (key, ObscuredPrefs.GetInt (key, 0) + num);
+		ObscuredPrefs.SetInt (key, ObscuredPrefs.GetInt (key, 0) + amount);
 	}
 
 	public override string ToString ()
