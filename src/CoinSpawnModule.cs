@@ -41,59 +41,58 @@ public class CoinSpawnModule : MonoBehaviour
 	[Range(0f, 1f)]
 	public float piggyChance = 0.08f;
 
-	private GameObject source1;
+	private GameObject currentCoinSource;
 
-	private GameObject source2;
+	private GameObject currentPiggySource;
 
 	private void Start()
 	{
-		source1 = coinSource;
-		source2 = piggySource;
-		DateSet[] array = dateSets;
-		foreach (DateSet dateSet in array)
+		currentCoinSource = coinSource;
+		currentPiggySource = piggySource;
+		foreach (DateSet dateSet in dateSets)
 		{
 			// Dates are parsed to full DateTimes, so the year written in startTime/endTime
 			// matters.
-			DateTime dateTime = DateTime.Now;
-			DateTime dateTime2;
-			DateTime dateTime3;
+			DateTime now = DateTime.Now;
+			DateTime start;
+			DateTime end;
 			if (dateSet.specialTag == "ChineseNewYear")
 			{
-				dateTime2 = DateTime.Parse(dateSet.startTime, CultureInfo.InvariantCulture);
+				start = DateTime.Parse(dateSet.startTime, CultureInfo.InvariantCulture);
 				// The end date is extended to its last second, e.g. an end of Feb 10 runs to Feb
 				// 10 23:59:59.
-				dateTime3 = DateTime.Parse(dateSet.endTime, CultureInfo.InvariantCulture).AddDays(1.0).AddSeconds(-1.0);
+				end = DateTime.Parse(dateSet.endTime, CultureInfo.InvariantCulture).AddDays(1.0).AddSeconds(-1.0);
 			}
 			else
 			{
-				dateTime2 = DateTime.Parse(dateSet.startTime, CultureInfo.InvariantCulture);
-				dateTime3 = DateTime.Parse(dateSet.endTime, CultureInfo.InvariantCulture).AddDays(1.0).AddSeconds(-1.0);
+				start = DateTime.Parse(dateSet.startTime, CultureInfo.InvariantCulture);
+				end = DateTime.Parse(dateSet.endTime, CultureInfo.InvariantCulture).AddDays(1.0).AddSeconds(-1.0);
 			}
 			// An end earlier than its start is treated as wrapping into the next year.
-			if (dateTime3 < dateTime2)
+			if (end < start)
 			{
-				dateTime3 = dateTime3.AddYears(1);
+				end = end.AddYears(1);
 			}
-			bool flag = false;
-			if (dateTime2 < dateTime && dateTime < dateTime3)
+			bool inRange = false;
+			if (start < now && now < end)
 			{
-				flag = true;
+				inRange = true;
 			}
 			else
 			{
 				// Also tries now plus one year, which matches a range whose dates lie a year ahead
 				// of the clock.
-				dateTime = dateTime.AddYears(1);
-				if (dateTime2 < dateTime && dateTime < dateTime3)
+				now = now.AddYears(1);
+				if (start < now && now < end)
 				{
-					flag = true;
+					inRange = true;
 				}
 			}
 			// Later matching sets override earlier ones.
-			if (flag)
+			if (inRange)
 			{
-				source1 = dateSet.coinSource;
-				source2 = dateSet.piggySource;
+				currentCoinSource = dateSet.coinSource;
+				currentPiggySource = dateSet.piggySource;
 			}
 		}
 	}
@@ -108,7 +107,7 @@ public class CoinSpawnModule : MonoBehaviour
 				// Subtracting keeps the overshoot, so the rate stays steady; at most one spawn per
 				// frame.
 				coinTimer -= coinTime;
-				spawn(source1, source2);
+				spawn(currentCoinSource, currentPiggySource);
 			}
 		}
 	}
@@ -117,17 +116,17 @@ public class CoinSpawnModule : MonoBehaviour
 	{
 		if (UnityEngine.Random.value < piggyChance)
 		{
-			GameObject obj = UnityEngine.Object.Instantiate(bigSrc);
-			obj.transform.rotation = UnityEngine.Random.rotation;
+			GameObject big = UnityEngine.Object.Instantiate(bigSrc);
+			big.transform.rotation = UnityEngine.Random.rotation;
 			// Random rotation picks a random direction; the object is placed 3 units above the
 			// surface along its own up.
-			obj.transform.position = obj.transform.up * (GameController.instance.planet.radius + 3f);
+			big.transform.position = big.transform.up * (GameController.instance.planet.radius + 3f);
 		}
 		else
 		{
-			GameObject obj2 = UnityEngine.Object.Instantiate(coinSrc);
-			obj2.transform.rotation = UnityEngine.Random.rotation;
-			obj2.transform.position = obj2.transform.up * (GameController.instance.planet.radius + 3f);
+			GameObject coin = UnityEngine.Object.Instantiate(coinSrc);
+			coin.transform.rotation = UnityEngine.Random.rotation;
+			coin.transform.position = coin.transform.up * (GameController.instance.planet.radius + 3f);
 		}
 	}
 }
