@@ -47,7 +47,7 @@ public class Coin : MonoBehaviour, IHittable
 	public void damage(DamageData damageData)
 	{
 		// Only damage without a sender collects it; damage from a sender does nothing.
-		if (!(damageData.sender != null))
+		if (damageData.sender == null)
 		{
 			// isGotten stops a double payout if damage arrives again before Destroy takes effect.
 			if (!isGotten)

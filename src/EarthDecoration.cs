@@ -23,8 +23,7 @@ public class EarthDecoration : MonoBehaviour
 		if (surfaceRotationOn)
 		{
 			// Aligns local up with the surface normal, then applies surfaceRotation.
-			Quaternion quaternion = Quaternion.FromToRotation(Vector3.up, base.transform.position);
-			base.transform.rotation = quaternion * Quaternion.Euler(surfaceRotation);
+			base.transform.rotation = Quaternion.FromToRotation(Vector3.up, base.transform.position) * Quaternion.Euler(surfaceRotation);
 		}
 	}
 }

@@ -8,7 +8,7 @@ public class EarthObjectMarker : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		if ((bool)target)
+		if (target)
 		{
 			// Looks along the inward direction turned 90° about the camera's right axis, with up
 			// away from the planet.

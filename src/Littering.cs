@@ -32,7 +32,7 @@ public class Littering : MonoBehaviour
         for (int i=0; i < number; i++)
         {
             LitteringRubbish rubbish = Instantiate(rubbishSources[Random.Range(0,rubbishSources.Length)]);
-            Quaternion q = Quaternion.FromToRotation(Vector3.up, dir) * Quaternion.Euler(Random.Range(-radius, radius), (float)Random.Range(0, 360), 0f);
+            Quaternion q = Quaternion.FromToRotation(Vector3.up, dir) * Quaternion.Euler(Random.Range(-radius, radius), Random.Range(0, 360), 0f);
             rubbish.transform.parent = transform;
             rubbish.transform.rotation = q;
             // This distance is only temporary, since LitteringRubbish.Start moves each piece back
