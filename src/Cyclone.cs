@@ -72,12 +72,12 @@ public class Cyclone : MonoBehaviour, IHittable {
 		if (!dead) {
 			// Converts linear speed to degrees per second: speed 20 on radius 10 gives about 115
 			// degrees.
-			float num = speed / (GameController.instance.planet.radius * Mathf.PI * 2) * 360.0f;
+			float degreesPerSecond = speed / (GameController.instance.planet.radius * Mathf.PI * 2) * 360.0f;
 
 			// Perlin noise seeded by instance id gives each storm its own smoothly wandering
 			// heading.
 			float perlin = Mathf.PerlinNoise(gameObject.GetInstanceID(), Time.time * randomMultiply) * Mathf.PI * 2;
-			Vector2 rot = new Vector2(Mathf.Sin(perlin), Mathf.Cos(perlin)) * num * Time.deltaTime;
+			Vector2 rot = new Vector2(Mathf.Sin(perlin), Mathf.Cos(perlin)) * degreesPerSecond * Time.deltaTime;
 			transform.rotation = transform.rotation * Quaternion.Euler(rot.x, 0, rot.y);
 			transform.position = transform.up * GameController.instance.planet.radius;
 

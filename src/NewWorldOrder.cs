@@ -111,9 +111,9 @@ public class NewWorldOrder : MonoBehaviour, IHittable
 
     private void OnDrawGizmos()
     {
-        foreach (Transform tya in missileHoles)
+        foreach (Transform hole in missileHoles)
         {
-            Gizmos.DrawWireSphere(tya.position, 0.5f);
+            Gizmos.DrawWireSphere(hole.position, 0.5f);
         }
     }
 
@@ -291,12 +291,12 @@ public class NewWorldOrder : MonoBehaviour, IHittable
             controlPos = controlPos.normalized * GameController.instance.planet.radius * 1.72f;
 
             MusicSoundController.playSound(soundLibrary.missile[Random.Range(0, soundLibrary.missile.Length)], 1f);
-            TinyMissile gObj = Instantiate<TinyMissile>(missileSource);
-            gObj.init(startPos, controlPos, endPos, 1f);
+            TinyMissile missile = Instantiate<TinyMissile>(missileSource);
+            missile.init(startPos, controlPos, endPos, 1f);
             // Every missile shares the same damageMissile object, with sender set to this boss.
             damageMissile.sender = this;
-            gObj.damage = damageMissile;
-            gObj.sender = this;
+            missile.damage = damageMissile;
+            missile.sender = this;
 
             ParticleSystem.EmitParams p = new ParticleSystem.EmitParams();
             p.velocity = upper.forward * missileParticle.startSpeed;

@@ -45,20 +45,20 @@ public class UpperPanelCountryBall : CountryBallBase
 		choices.Add(new RandomChoice() { name = "doRotate", weight = 0.8f });
 		choices.Add(new RandomChoice() { name = "doWander", weight = 1 });
 
-		float maxWeight = 0;
+		float totalWeight = 0;
 		foreach (RandomChoice c in choices)
 		{
-			maxWeight += c.weight;
+			totalWeight += c.weight;
 		}
 		// Example: weights sum to 3.3, so "doIdle" wins when ra is at most 1, about 30% of the
 		// time.
-		float ra = Random.Range(0, maxWeight);
+		float ra = Random.Range(0, totalWeight);
 
 		RandomChoice r = null;
 		foreach (RandomChoice c in choices)
 		{
 			ra -= c.weight;
-			// Using <= lets ra equal to 0 or maxWeight still select a choice, so r is set after
+			// Using <= lets ra equal to 0 or totalWeight still select a choice, so r is set after
 			// the loop.
 			if (ra <= 0)
 			{
