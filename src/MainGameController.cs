@@ -326,7 +326,7 @@ public class MainGameController : GameController {
             }
         }
 
-        // This sum is not used in the lines shown; the game-over branch recomputes it.
+        // This sum is not used; the game-over branch recomputes it.
         float realTimePlayerHurt = 0;
         foreach (var item in TempData.current.playerDepressRecord) {
             if (Time.time - item.time < 30) {
