@@ -36,9 +36,9 @@ public class Coin : MonoBehaviour, IHittable
 			lifespan -= Time.deltaTime;
 			if (lifespan <= 0f)
 			{
-				base.transform.DOScale(0f, 1f).OnComplete(delegate
+				transform.DOScale(0f, 1f).OnComplete(delegate
 				{
-					Object.Destroy(base.gameObject);
+					Destroy(gameObject);
 				});
 			}
 		}
@@ -54,9 +54,9 @@ public class Coin : MonoBehaviour, IHittable
 			{
 				TempData.current.coinRecord += coinEarn;
 				isGotten = true;
-				Object.Instantiate(hitEffect, base.transform.position, Quaternion.identity);
+				Instantiate(hitEffect, transform.position, Quaternion.identity);
 			}
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 

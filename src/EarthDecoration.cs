@@ -19,11 +19,11 @@ public class EarthDecoration : MonoBehaviour
 	{
 		// Keeps the direction from the planet centre (assumed at the origin) and sets distance to
 		// the radius.
-		base.transform.position = base.transform.position.normalized * GameController.instance.planet.radius;
+		transform.position = transform.position.normalized * GameController.instance.planet.radius;
 		if (surfaceRotationOn)
 		{
 			// Aligns local up with the surface normal, then applies surfaceRotation.
-			base.transform.rotation = Quaternion.FromToRotation(Vector3.up, base.transform.position) * Quaternion.Euler(surfaceRotation);
+			transform.rotation = Quaternion.FromToRotation(Vector3.up, transform.position) * Quaternion.Euler(surfaceRotation);
 		}
 	}
 }

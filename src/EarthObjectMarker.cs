@@ -12,10 +12,10 @@ public class EarthObjectMarker : MonoBehaviour
 		{
 			// Looks along the inward direction turned 90° about the camera's right axis, with up
 			// away from the planet.
-			base.transform.rotation = Quaternion.LookRotation(Quaternion.AngleAxis(90f, Camera.main.transform.right) * -target.position.normalized, target.position.normalized);
+			transform.rotation = Quaternion.LookRotation(Quaternion.AngleAxis(90f, Camera.main.transform.right) * -target.position.normalized, target.position.normalized);
 			// The offset is in the marker's rotated frame, so it follows the target around the
 			// sphere.
-			base.transform.position = target.position + base.transform.rotation * relativeOffset;
+			transform.position = target.position + transform.rotation * relativeOffset;
 		}
 	}
 }
