@@ -116,7 +116,7 @@ public class CoinSpawnModule : MonoBehaviour
 	{
 		if (UnityEngine.Random.value < piggyChance)
 		{
-			GameObject big = UnityEngine.Object.Instantiate(bigSrc);
+			GameObject big = Instantiate(bigSrc);
 			big.transform.rotation = UnityEngine.Random.rotation;
 			// Random rotation picks a random direction; the object is placed 3 units above the
 			// surface along its own up.
@@ -124,7 +124,7 @@ public class CoinSpawnModule : MonoBehaviour
 		}
 		else
 		{
-			GameObject coin = UnityEngine.Object.Instantiate(coinSrc);
+			GameObject coin = Instantiate(coinSrc);
 			coin.transform.rotation = UnityEngine.Random.rotation;
 			coin.transform.position = coin.transform.up * (GameController.instance.planet.radius + 3f);
 		}
