@@ -36,9 +36,9 @@ public class Coin : MonoBehaviour, IHittable
 			lifespan -= Time.deltaTime;
 			if (lifespan <= 0f)
 			{
-				base.transform.DOScale(0f, 1f).OnComplete(delegate
+				transform.DOScale(0f, 1f).OnComplete(delegate
 				{
-					Object.Destroy(base.gameObject);
+					Destroy(gameObject);
 				});
 			}
 		}
@@ -47,16 +47,16 @@ public class Coin : MonoBehaviour, IHittable
 	public void damage(DamageData damageData)
 	{
 		// Only damage without a sender collects it; damage from a sender does nothing.
-		if (!(damageData.sender != null))
+		if (damageData.sender == null)
 		{
 			// isGotten stops a double payout if damage arrives again before Destroy takes effect.
 			if (!isGotten)
 			{
 				TempData.current.coinRecord += coinEarn;
 				isGotten = true;
-				Object.Instantiate(hitEffect, base.transform.position, Quaternion.identity);
+				Instantiate(hitEffect, transform.position, Quaternion.identity);
 			}
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 
