@@ -40,7 +40,7 @@ public class DroneSystem : PlayerWeapon
             var drone = Instantiate(droneSource);
             drone.init(Camera.main.transform, hit.point);
 
-            GameObject tapEffectClone = createTapEffect(tapEffect, hit);
+            createTapEffect(tapEffect, hit);
 
             // Returns before the voice line so a bubble already on screen is not replaced.
             if (GameController.instance.commonLibrary.upperTextBubble.isShowingText())

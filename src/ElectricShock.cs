@@ -52,10 +52,9 @@ public class ElectricShock : PlayerWeapon
 
 
         RaycastHit hit;
-        int count = 0;
         if (raycast(e.pressPosition, out hit))
         {
-            GameObject tapEffectClone = createTapEffect(tapEffect,hit);
+            createTapEffect(tapEffect,hit);
 
             foreach (var c in Physics.OverlapSphere(hit.point, radius))
             {
