@@ -47,7 +47,7 @@ public class FarmArea : MonoBehaviour
                 // The sqrt of sin spreads the points from the centre out to the radius. Later
                 // indices lie nearer the edge, so shrinking the count clears the field from the
                 // rim inward.
-                var p = Mathf.Sin((float)i / (float)max * Mathf.PI/2);
+                var p = Mathf.Sin((float)i / max * Mathf.PI/2);
 
                 var _farmRotation = Quaternion.Euler(Mathf.Sqrt(p)* pointDegree,Random.value * 360,0);
                 _farmRotation = normalRotation*_farmRotation;
@@ -60,7 +60,7 @@ public class FarmArea : MonoBehaviour
             particleList = new ParticleSystem.Particle[max];
             particleSystem.maxParticles = max;
             for(int i=0;i<max;i++){
-                var p = Mathf.Sin((float)i / (float)max * Mathf.PI/2);
+                var p = Mathf.Sin((float)i / max * Mathf.PI/2);
 
                 var _farmRotation = Quaternion.Euler(Mathf.Sqrt(p)* pointDegree,Random.value * 360,0);
                 _farmRotation = normalRotation*_farmRotation;
