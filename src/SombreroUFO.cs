@@ -18,7 +18,7 @@ public class SombreroUFO : MonoBehaviour, IHittable {
 
     public AudioClip chargeSound;
     public AudioClip shootSound;
-    private AudioSource shotSound;
+    private AudioSource chargeAudio;
     public float shootDamage;
 
     public float hpMax = 5;
@@ -78,7 +78,7 @@ public class SombreroUFO : MonoBehaviour, IHittable {
 
     public IEnumerator doAttack(Ally target) {
         if (chargeSound) {
-            shotSound = MusicSoundController.playSound(chargeSound,0.8f);
+            chargeAudio = MusicSoundController.playSound(chargeSound,0.8f);
         }
         // A one second charge scrolls the emission texture; if the target is gone the offset
         // resets and no shot is fired.
@@ -154,12 +154,12 @@ public class SombreroUFO : MonoBehaviour, IHittable {
         if (targetDirection.magnitude != 0)
             transform.forward = Vector3.RotateTowards(transform.forward,targetDirection,Mathf.PI * Time.deltaTime,0);
 
-        float radPerSec = floatSpeed / (GameController.instance.planet.radius * 2 * Mathf.PI) * 360;
+        float degreesPerSecond = floatSpeed / (GameController.instance.planet.radius * 2 * Mathf.PI) * 360;
         // When facing away from the wanted direction, speed scales by dot+1, so a full reversal
         // nearly stops movement while turning.
         if (targetDirection.magnitude != 0 && Vector3.Dot(transform.forward,targetDirection) < 0)
-            radPerSec *= Vector3.Dot(transform.forward,targetDirection) + 1;
-        Quaternion rotateX = Quaternion.AngleAxis(radPerSec * Time.deltaTime,Vector3.Cross(transform.position,transform.forward));
+            degreesPerSecond *= Vector3.Dot(transform.forward,targetDirection) + 1;
+        Quaternion rotateX = Quaternion.AngleAxis(degreesPerSecond * Time.deltaTime,Vector3.Cross(transform.position,transform.forward));
         transform.position = rotateX * transform.position;
 
         // Re-projecting forward onto the tangent plane keeps the UFO upright against the surface
@@ -213,8 +213,8 @@ public class SombreroUFO : MonoBehaviour, IHittable {
     IEnumerator goDie() {
         TempData.current.crisisFixedRecord += 1;
         locked = true;
-        if (shotSound) {
-            Destroy(shotSound);
+        if (chargeAudio) {
+            Destroy(chargeAudio);
         }
         ufoRenderer.material.SetTextureOffset("_EmmTex",new Vector2(0,0));
         Vector3 rootOriPos = entity.localPosition;
