@@ -47,7 +47,7 @@ public class MexicanCannonTaco : Projectile {
                 MonoBehaviour mono = (MonoBehaviour)hittable;
                 // The player's base takes damage through the controller's health, not IHittable.
                 if (wallMain && wallMain.us.gameObject == mono.gameObject) {
-                    GameController.getInstance<WallGameController>().changeHealth(-damage.damage);
+                    wallMain.changeHealth(-damage.damage);
                 }
                 else {
                     DamageData receiveDamage = this.damage.clone();

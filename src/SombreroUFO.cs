@@ -92,7 +92,7 @@ public class SombreroUFO : MonoBehaviour, IHittable {
         }
         WallGameController wallMain = GameController.getInstance<WallGameController>();
         if (wallMain && wallMain.us.gameObject == target.gameObject) {
-            GameController.getInstance<WallGameController>().changeHealth(-shootDamage);
+            wallMain.changeHealth(-shootDamage);
         }
         else {
             IHittable receive = target.GetComponent<IHittable>();
