@@ -141,9 +141,9 @@ public class TrooperCountryBall : CountryBallBase, IHittable
             Transform center = getJoint(Joint.Center);
             Vector3 dir2Target = targetTrans.position - center.position;
             dir2Target = (dir2Target.normalized + transform.forward) / 2f;
-            Quaternion quaternion = Quaternion.LookRotation(dir2Target, transform.position);
-            hand.rotation = quaternion * Quaternion.Euler(gunRotation);
-            hand.position = center.position + quaternion * new Vector3(0, 0, 10f - reflex * 2f);
+            Quaternion aim = Quaternion.LookRotation(dir2Target, transform.position);
+            hand.rotation = aim * Quaternion.Euler(gunRotation);
+            hand.position = center.position + aim * new Vector3(0, 0, 10f - reflex * 2f);
 
             if (frequency > 0f)
             {
