@@ -86,9 +86,8 @@ public class WallOpeningController : MonoBehaviour
 
                 MusicSoundController.playSound(talkSound);
                 var printText = speak.Replace("[us]", string.Empty);
-                var canvas = talkUS;
-                canvas.gameObject.SetActive(true);
-                canvas.GetComponentInChildren<Text>().text = printText;
+                talkUS.gameObject.SetActive(true);
+                talkUS.GetComponentInChildren<Text>().text = printText;
                 speakWait = true;
             }
             else if (speak.StartsWith("[mx]"))
@@ -105,9 +104,8 @@ public class WallOpeningController : MonoBehaviour
 
                 MusicSoundController.playSound(talkSound);
                 var printText = speak.Replace("[mx]", string.Empty);
-                var canvas = talkMexico;
-                canvas.gameObject.SetActive(true);
-                canvas.GetComponentInChildren<Text>().text = printText;
+                talkMexico.gameObject.SetActive(true);
+                talkMexico.GetComponentInChildren<Text>().text = printText;
             }
             else if (speak.StartsWith("[us_turn]"))
             {
