@@ -231,8 +231,8 @@ public class WallGameController : GameController
                 float min = 180f;
                 foreach (SombreroUFO u in SombreroUFO.list)
                 {
-                    float temp = Vector3.Angle(u.transform.localPosition, Camera.main.transform.position);
-                    if (temp < min) min = temp;
+                    float angle = Vector3.Angle(u.transform.localPosition, Camera.main.transform.position);
+                    if (angle < min) min = angle;
                 }
                 // Closest saucer angle from the camera direction: 30 degrees or less gives full
                 // volume and 180 gives 0.3, both scaled by the sound volume. Below 30 the lerp
@@ -313,7 +313,7 @@ public class WallGameController : GameController
             immigrantBehaviour.money = true;
             c.setObject(moneyEquips[Random.Range(0, moneyEquips.Length)]);
             GameObject moneyEffect = Instantiate(moneyParticle);
-            moneyEffect.transform.parent = c.transform.transform;
+            moneyEffect.transform.parent = c.transform;
             moneyEffect.transform.localPosition = new Vector3(0f, 5f, 0f);
             moneyEffect.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
         }

@@ -12,9 +12,9 @@ public class WallGameExtraDeco : MonoBehaviour {
     void LateUpdate() {
         // Measures how far the camera, tilted a further 50 degrees, points from world up; within
         // effectAngleRange the sun effects show.
-        float source = Vector3.Angle(Vector3.up,Camera.main.transform.rotation * Quaternion.Euler(50,0,0) * -Vector3.forward);
+        float angle = Vector3.Angle(Vector3.up,Camera.main.transform.rotation * Quaternion.Euler(50,0,0) * -Vector3.forward);
 
-        bool stateBack = source < effectAngleRange;
+        bool stateBack = angle < effectAngleRange;
         // Sunshine is skipped entirely on downgraded graphics, but sunspark still follows the
         // camera angle.
         if (!MainData.settingData.downgradeGraphic) {

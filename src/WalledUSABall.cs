@@ -93,10 +93,10 @@ public class WalledUSABall : CountryBallBase, IHittable {
 
 			// Angle between positions from the planet center, so attackRange is in degrees of arc,
 			// not distance.
-			float t = Vector3.Angle(c.transform.position, transform.position);
-			if (t < angleMin && t < attackRange) {
+			float angle = Vector3.Angle(c.transform.position, transform.position);
+			if (angle < angleMin && angle < attackRange) {
 				target = c.transform;
-				angleMin = t;
+				angleMin = angle;
 			}
 		}
 
@@ -107,9 +107,9 @@ public class WalledUSABall : CountryBallBase, IHittable {
 				animationSetting.animation.Play(animationSetting.shoot.name);
 				// Direction is stored in gunDamage before y is cleared, so the hit keeps full
 				// bounce while the turn stays flat.
-				Vector3 t = gunDamage.direction = (target.position - transform.position).normalized * shootBounce;
-				t.y = 0;
-				transform.DORotateQuaternion(Quaternion.LookRotation(t), 0.1f);
+				Vector3 facing = gunDamage.direction = (target.position - transform.position).normalized * shootBounce;
+				facing.y = 0;
+				transform.DORotateQuaternion(Quaternion.LookRotation(facing), 0.1f);
 				attackTarget = target.GetComponentInParent<IHittable>();
 			}
 		} else if (!animationSetting.animation.isPlaying) {
