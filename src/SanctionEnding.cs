@@ -37,7 +37,7 @@ public class SanctionEnding : EndingBase
 		camera2.gameObject.SetActive(false);
 		yield return null;
 		script = TextManager.endings.GetList(scriptKey).ToArray();
-		if ((bool)MainData.avatarCountry)
+		if (MainData.avatarCountry)
 		{
 			// Uses the avatar country only when one is set; otherwise the scene's country stays.
 			player.country = MainData.avatarCountry;
@@ -45,8 +45,7 @@ public class SanctionEnding : EndingBase
 		yield return new WaitForSeconds(1f);
 		textBubble1.SetActive(true);
 		int step = 0;
-		string[] array = script;
-		foreach (string str in array)
+		foreach (string str in script)
 		{
 			if (step == 0)
 			{
