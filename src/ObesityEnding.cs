@@ -69,8 +69,7 @@ public class ObesityEnding : EndingBase
 		script = TextManager.endings.GetList(scriptKey).ToArray();
 		yield return new WaitForSeconds(2f);
 		int shot = 0;
-		string[] array = script;
-		foreach (string str in array)
+		foreach (string str in script)
 		{
 			bool talk = false;
 			text1BubbleUS.gameObject.SetActive(false);
@@ -84,27 +83,26 @@ public class ObesityEnding : EndingBase
 				string text = str.Replace("[av]", string.Empty);
 				// Only the avatar and Swiss have second-shot bubbles; US speech always uses the
 				// first shot.
-				GameObject gameObject = ((shot != 0) ? text2BubbleAvatar : text1BubbleAvatar);
-				gameObject.SetActive(true);
-				gameObject.GetComponentInChildren<Text>().text = text;
+				GameObject bubble = ((shot != 0) ? text2BubbleAvatar : text1BubbleAvatar);
+				bubble.SetActive(true);
+				bubble.GetComponentInChildren<Text>().text = text;
 				talk = true;
 			}
 			else if (str.StartsWith("[us]"))
 			{
 				MusicSoundController.playSound(controller.soundLibrary.talk);
-				string text2 = str.Replace("[us]", string.Empty);
-				GameObject gameObject2 = text1BubbleUS;
-				gameObject2.SetActive(true);
-				gameObject2.GetComponentInChildren<Text>().text = text2;
+				string text = str.Replace("[us]", string.Empty);
+				text1BubbleUS.SetActive(true);
+				text1BubbleUS.GetComponentInChildren<Text>().text = text;
 				talk = true;
 			}
 			else if (str.StartsWith("[sw]"))
 			{
 				MusicSoundController.playSound(controller.soundLibrary.talk);
-				string text3 = str.Replace("[sw]", string.Empty);
-				GameObject gameObject3 = ((shot != 0) ? text2BubbleSwiss : text1BubbleSwiss);
-				gameObject3.SetActive(true);
-				gameObject3.GetComponentInChildren<Text>().text = text3;
+				string text = str.Replace("[sw]", string.Empty);
+				GameObject bubble = ((shot != 0) ? text2BubbleSwiss : text1BubbleSwiss);
+				bubble.SetActive(true);
+				bubble.GetComponentInChildren<Text>().text = text;
 				talk = true;
 			}
 			else if (str.StartsWith("[camera]"))
@@ -141,8 +139,7 @@ public class ObesityEnding : EndingBase
 
 	private void Update()
 	{
-		Renderer[] array = heartBeat;
-		foreach (Renderer renderer in array)
+		foreach (Renderer renderer in heartBeat)
 		{
 			// renderer.material gives each renderer its own material instance, so the offset
 			// scrolls per object at one texture width per second.
