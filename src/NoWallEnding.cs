@@ -63,30 +63,30 @@ public class NoWallEnding : EndingBase
 		// The first countryFrontNum spawns go to the front area, the rest to the back area.
 		for (int i = 0; i < countryFrontNum + countryBackNum; i++)
 		{
-			CountryBallBackground countryBallBackground = Object.Instantiate(countrySource);
-			countryBallBackground.setCountry(MainData.countryList[Random.Range(0, MainData.countryList.Count)]);
-			bool flag = i < countryFrontNum;
-			Transform transform = ((!flag) ? spawnBackRef : spawnFrontRef);
+			CountryBallBackground ball = Instantiate(countrySource);
+			ball.setCountry(MainData.countryList[Random.Range(0, MainData.countryList.Count)]);
+			bool front = i < countryFrontNum;
+			Transform spawnRef = front ? spawnFrontRef : spawnBackRef;
 			// The four corners of the reference's unit square in local X/Z, so its scale sets the
 			// spawn area size.
-			Vector3 vector = transform.TransformPoint(new Vector3(0f, 0f, 0f));
-			Vector3 vector2 = transform.TransformPoint(new Vector3(1f, 0f, 0f));
-			Vector3 vector3 = transform.TransformPoint(new Vector3(1f, 0f, 1f));
-			Vector3 vector4 = transform.TransformPoint(new Vector3(0f, 0f, 1f));
+			Vector3 corner00 = spawnRef.TransformPoint(new Vector3(0f, 0f, 0f));
+			Vector3 corner10 = spawnRef.TransformPoint(new Vector3(1f, 0f, 0f));
+			Vector3 corner11 = spawnRef.TransformPoint(new Vector3(1f, 0f, 1f));
+			Vector3 corner01 = spawnRef.TransformPoint(new Vector3(0f, 0f, 1f));
 			float t = Random.value;
 			// Bilinear blend of the corners gives a random point inside that quad, e.g. t=0.5 and
 			// 0.5 lands at its centre.
-			Vector3 position = Vector3.Lerp(Vector3.Lerp(vector, vector2, t), Vector3.Lerp(vector4, vector3, t), Random.value);
-			countryBallBackground.transform.position = position;
-			countryBallBackground.transform.localEulerAngles = new Vector3(0f, Random.Range(-45f, 45f));
-			countryBallBackground.transform.parent = base.transform;
-			if (flag)
+			Vector3 position = Vector3.Lerp(Vector3.Lerp(corner00, corner10, t), Vector3.Lerp(corner01, corner11, t), Random.value);
+			ball.transform.position = position;
+			ball.transform.localEulerAngles = new Vector3(0f, Random.Range(-45f, 45f));
+			ball.transform.parent = transform;
+			if (front)
 			{
-				frontBalls.Add(countryBallBackground);
+				frontBalls.Add(ball);
 			}
 			else
 			{
-				backBalls.Add(countryBallBackground);
+				backBalls.Add(ball);
 			}
 		}
 		// Three relaxation passes push apart pairs closer than 16 units; one pass can push a ball
@@ -97,15 +97,15 @@ public class NoWallEnding : EndingBase
 			{
 				for (int l = k + 1; l < frontBalls.Count; l++)
 				{
-					Vector3 vector5 = frontBalls[k].transform.position - frontBalls[l].transform.position;
-					if (vector5.magnitude < 16f)
+					Vector3 offset = frontBalls[k].transform.position - frontBalls[l].transform.position;
+					if (offset.magnitude < 16f)
 					{
 						// Each ball of the pair moves half the shortfall, e.g. two balls 10 apart
 						// each move 3 to end 16 apart. Coincident balls give a zero normal and do
 						// not move.
-						vector5 = vector5.normalized * (16f - vector5.magnitude);
-						frontBalls[k].transform.position += vector5 / 2f;
-						frontBalls[l].transform.position -= vector5 / 2f;
+						offset = offset.normalized * (16f - offset.magnitude);
+						frontBalls[k].transform.position += offset / 2f;
+						frontBalls[l].transform.position -= offset / 2f;
 					}
 				}
 			}
@@ -113,12 +113,12 @@ public class NoWallEnding : EndingBase
 			{
 				for (int n = m + 1; n < backBalls.Count; n++)
 				{
-					Vector3 vector6 = backBalls[m].transform.position - backBalls[n].transform.position;
-					if (vector6.magnitude < 16f)
+					Vector3 offset = backBalls[m].transform.position - backBalls[n].transform.position;
+					if (offset.magnitude < 16f)
 					{
-						vector6 = vector6.normalized * (16f - vector6.magnitude);
-						backBalls[m].transform.position += vector6 / 2f;
-						backBalls[n].transform.position -= vector6 / 2f;
+						offset = offset.normalized * (16f - offset.magnitude);
+						backBalls[m].transform.position += offset / 2f;
+						backBalls[n].transform.position -= offset / 2f;
 					}
 				}
 			}
@@ -138,8 +138,7 @@ public class NoWallEnding : EndingBase
 		canvas1usa.gameObject.SetActive(true);
 		yield return new WaitForSeconds(1f);
 		int shot = 0;
-		string[] array = script;
-		foreach (string str in array)
+		foreach (string str in script)
 		{
 			canvas1player.gameObject.SetActive(false);
 			canvas2player.gameObject.SetActive(false);
@@ -163,10 +162,10 @@ public class NoWallEnding : EndingBase
 			else if (str.StartsWith("[us]"))
 			{
 				MusicSoundController.playSound(controller.soundLibrary.talk);
-				string text2 = str.Replace("[us]", string.Empty);
-				Canvas canvas2 = ((shot != 0) ? canvas2usa : canvas1usa);
-				canvas2.gameObject.SetActive(true);
-				canvas2.GetComponentInChildren<Text>().text = text2;
+				string text = str.Replace("[us]", string.Empty);
+				Canvas canvas = ((shot != 0) ? canvas2usa : canvas1usa);
+				canvas.gameObject.SetActive(true);
+				canvas.GetComponentInChildren<Text>().text = text;
 				speakWait = true;
 			}
 			else if (str.StartsWith("[us_gun]"))
@@ -213,19 +212,18 @@ public class NoWallEnding : EndingBase
 	private void OnDrawGizmos()
 	{
 		Gizmos.color = Color.red;
-		Transform[] array = new Transform[2] { spawnFrontRef, spawnBackRef };
-		foreach (Transform transform in array)
+		foreach (Transform spawnRef in new Transform[] { spawnFrontRef, spawnBackRef })
 		{
-			if (!(transform == null))
+			if (spawnRef != null)
 			{
-				Vector3 vector = transform.TransformPoint(new Vector3(0f, 0f, 0f));
-				Vector3 vector2 = transform.TransformPoint(new Vector3(1f, 0f, 0f));
-				Vector3 vector3 = transform.TransformPoint(new Vector3(1f, 0f, 1f));
-				Vector3 vector4 = transform.TransformPoint(new Vector3(0f, 0f, 1f));
-				Gizmos.DrawLine(vector, vector2);
-				Gizmos.DrawLine(vector2, vector3);
-				Gizmos.DrawLine(vector3, vector4);
-				Gizmos.DrawLine(vector4, vector);
+				Vector3 corner00 = spawnRef.TransformPoint(new Vector3(0f, 0f, 0f));
+				Vector3 corner10 = spawnRef.TransformPoint(new Vector3(1f, 0f, 0f));
+				Vector3 corner11 = spawnRef.TransformPoint(new Vector3(1f, 0f, 1f));
+				Vector3 corner01 = spawnRef.TransformPoint(new Vector3(0f, 0f, 1f));
+				Gizmos.DrawLine(corner00, corner10);
+				Gizmos.DrawLine(corner10, corner11);
+				Gizmos.DrawLine(corner11, corner01);
+				Gizmos.DrawLine(corner01, corner00);
 			}
 		}
 	}
