@@ -47,13 +47,13 @@ public class VaultEnding : EndingBase
 		{
 		});
 		Bounds bounds = door.GetComponent<MeshRenderer>().bounds;
-		Vector3 vector = door.position;
+		Vector3 doorEndPosition = door.position;
 		door.position = door.position + new Vector3(doorStartX, 0f, 0f);
-		door.DOMove(vector, doorMoveDuration).SetDelay(doorMoveTime).SetEase(Ease.OutSine);
+		door.DOMove(doorEndPosition, doorMoveDuration).SetDelay(doorMoveTime).SetEase(Ease.OutSine);
 		// Rolling without slipping: degrees equal distance over circumference times 360, using
 		// half the bounds height as radius. E.g. doorStartX 10 with height 4 gives -360*10/(2π*2)
 		// ≈ -286.5.
-		float doorRoll = -360f * doorStartX / (bounds.size.y / 2f * (float)Mathf.PI * 2f);
+		float doorRoll = -360f * doorStartX / (bounds.size.y / 2f * Mathf.PI * 2f);
 		DOTween.To(() => doorRoll, delegate(float x)
 		{
 			doorRoll = x;
@@ -69,11 +69,11 @@ public class VaultEnding : EndingBase
 		// stays up before the result.
 		for (int i = 0; i <= script.Length; i++)
 		{
-			float num = duration / (float)(script.Length + 1);
+			float wait = duration / (script.Length + 1);
 			// A click ends the current slice early.
-			while (num > 0f && !Input.GetMouseButtonDown(0))
+			while (wait > 0f && !Input.GetMouseButtonDown(0))
 			{
-				num -= Time.deltaTime;
+				wait -= Time.deltaTime;
 				yield return null;
 			}
 			if (i != script.Length)
@@ -87,7 +87,7 @@ public class VaultEnding : EndingBase
 
 	private void OnDrawGizmos()
 	{
-		if (base.gameObject.activeSelf)
+		if (gameObject.activeSelf)
 		{
 			Gizmos.DrawLine(cameraPos1, cameraPos2);
 			Gizmos.DrawLine(door.position, door.position + new Vector3(doorStartX, 0f, 0f));
