@@ -43,47 +43,47 @@ public class KillUsaEnding : EndingBase {
         List<CountryData> countries = new List<CountryData>();
         countries.AddRange(MainData.countryList);
 
-        List<CountryData> countries2 = new List<CountryData>();
-        countries2.AddRange(MainData.countryList);
-        // countries2 is the pool for random picks; first-ring and excluded countries are removed
+        List<CountryData> pool = new List<CountryData>();
+        pool.AddRange(MainData.countryList);
+        // pool is the list for random picks; first-ring and excluded countries are removed
         // so they appear in no ring twice.
         foreach (CountryData c in firstRingCountrys) {
-            countries2.Remove(c);
+            pool.Remove(c);
         }
         foreach (CountryData c in exceptionCountrys) {
-            countries2.Remove(c);
+            pool.Remove(c);
         }
-        List<CountryData> countries3 = new List<CountryData>();
-        countries3.AddRange(firstRingCountrys);
+        List<CountryData> firstRing = new List<CountryData>();
+        firstRing.AddRange(firstRingCountrys);
         // Adds 4 random countries to the first ring; the pool must hold at least 4, plus 17 more
         // for the second ring.
         for (int i = 0; i < 4; i++) {
-            CountryData c = countries2[Random.Range(0, countries2.Count)];
-            countries3.Add(c);
-            countries2.Remove(c);
+            CountryData c = pool[Random.Range(0, pool.Count)];
+            firstRing.Add(c);
+            pool.Remove(c);
         }
-        countries3.RandomSort();
+        firstRing.RandomSort();
         balls = new List<CountryBallBase>();
-        for (int i = 0; i < countries3.Count; i++) {
+        for (int i = 0; i < firstRing.Count; i++) {
             CountryBallBackground ball = Instantiate(ballSource);
-            ball.setCountry(countries3[i]);
+            ball.setCountry(firstRing[i]);
             // Evenly spaced on the first ring: with 8 balls each is 45 degrees apart, then shifted
             // up to 3 units on x and z.
-            ball.transform.position = Quaternion.Euler(0f, i * 360f / countries3.Count, 0f) * new Vector3(0f, 0f, firstRingRadius);
+            ball.transform.position = Quaternion.Euler(0f, i * 360f / firstRing.Count, 0f) * new Vector3(0f, 0f, firstRingRadius);
             ball.transform.position += new Vector3(Random.Range(-3f, 3f), 0f, Random.Range(-3f, 3f));
             // Every ball faces the origin.
             ball.transform.forward = -ball.transform.position;
             balls.Add(ball);
         }
-        int num2 = 18;
-        for (int i = 0; i < num2; i++) {
+        int secondRingCount = 18;
+        for (int i = 0; i < secondRingCount; i++) {
             CountryBallBackground ball = Instantiate(ballSource);
             // Slot 0 of the outer ring is always France, which is kept out of balls so it gets its
             // own weapon.
-            CountryData c = i == 0 ? franceData : countries2[Random.Range(0, countries2.Count)];
+            CountryData c = i == 0 ? franceData : pool[Random.Range(0, pool.Count)];
             ball.setCountry(c);
-            countries2.Remove(c);
-            ball.transform.position = Quaternion.Euler(0f, i * 360f / num2, 0f) * new Vector3(0f, 0f, secondRingRadius);
+            pool.Remove(c);
+            ball.transform.position = Quaternion.Euler(0f, i * 360f / secondRingCount, 0f) * new Vector3(0f, 0f, secondRingRadius);
             ball.transform.position += new Vector3(Random.Range(-5f, 5f), 0f, Random.Range(-5f, 5f));
             ball.transform.forward = -ball.transform.position;
             if (i == 0) {
@@ -115,20 +115,17 @@ public class KillUsaEnding : EndingBase {
             if (str.StartsWith("[av]")) {
                 MusicSoundController.playSound(controller.soundLibrary.talk, 1f);
                 string s = str.Replace("[av]", string.Empty);
-                Canvas c = canvasPlayer;
-                c.gameObject.SetActive(true);
-                c.GetComponentInChildren<Text>().text = s;
+                canvasPlayer.gameObject.SetActive(true);
+                canvasPlayer.GetComponentInChildren<Text>().text = s;
                 speakWait = true;
             } else if (str.StartsWith("[uk]")) {
                 MusicSoundController.playSound(controller.soundLibrary.talk, 1f);
                 string s = str.Replace("[uk]", string.Empty);
-                Canvas c = canvasUK;
-                c.gameObject.SetActive(true);
-                c.GetComponentInChildren<Text>().text = s;
+                canvasUK.gameObject.SetActive(true);
+                canvasUK.GetComponentInChildren<Text>().text = s;
                 speakWait = true;
             } else if (str.StartsWith("[job]")) {
-                Canvas c = canvasJob;
-                c.gameObject.SetActive(true);
+                canvasJob.gameObject.SetActive(true);
                 speakWait = true;
             } else if (str.StartsWith("[camera]")) {
                 camera1.gameObject.SetActive(false);
@@ -151,22 +148,22 @@ public class KillUsaEnding : EndingBase {
         canvasUK.gameObject.SetActive(false);
     }
     private void OnDrawGizmos() {
-        int num = 24;
-        for (int i = 0; i < num; i++) {
+        int segments = 24;
+        for (int i = 0; i < segments; i++) {
             // The gizmo puts the camera radius on Z, not X as in Update, but a circle about Y is
             // the same either way.
-            Vector3 pos = Quaternion.Euler(0f, 360f * i / 24f, 0f) * new Vector3(0f, cameraRingPos.y, cameraRingPos.x);
-            Vector3 pos2 = Quaternion.Euler(0f, 360f * (i + 1) / 24f, 0f) * new Vector3(0f, cameraRingPos.y, cameraRingPos.x);
+            Vector3 pos = Quaternion.Euler(0f, 360f * i / segments, 0f) * new Vector3(0f, cameraRingPos.y, cameraRingPos.x);
+            Vector3 pos2 = Quaternion.Euler(0f, 360f * (i + 1) / segments, 0f) * new Vector3(0f, cameraRingPos.y, cameraRingPos.x);
             Gizmos.DrawLine(pos, pos2);
         }
-        for (int i = 0; i < num; i++) {
-            Vector3 pos = Quaternion.Euler(0f, 360f * i / 24f, 0f) * new Vector3(0f, 0f, firstRingRadius);
-            Vector3 pos2 = Quaternion.Euler(0f, 360f * (i + 1) / 24f, 0f) * new Vector3(0f, 0f, firstRingRadius);
+        for (int i = 0; i < segments; i++) {
+            Vector3 pos = Quaternion.Euler(0f, 360f * i / segments, 0f) * new Vector3(0f, 0f, firstRingRadius);
+            Vector3 pos2 = Quaternion.Euler(0f, 360f * (i + 1) / segments, 0f) * new Vector3(0f, 0f, firstRingRadius);
             Gizmos.DrawLine(pos, pos2);
         }
-        for (int i = 0; i < num; i++) {
-            Vector3 pos = Quaternion.Euler(0f, 360f * i / 24f, 0f) * new Vector3(0f, 0f, secondRingRadius);
-            Vector3 pos2 = Quaternion.Euler(0f, 360f * (i + 1) / 24f, 0f) * new Vector3(0f, 0f, secondRingRadius);
+        for (int i = 0; i < segments; i++) {
+            Vector3 pos = Quaternion.Euler(0f, 360f * i / segments, 0f) * new Vector3(0f, 0f, secondRingRadius);
+            Vector3 pos2 = Quaternion.Euler(0f, 360f * (i + 1) / segments, 0f) * new Vector3(0f, 0f, secondRingRadius);
             Gizmos.DrawLine(pos, pos2);
         }
     }
