@@ -17,6 +17,6 @@ public class FaceToCamera : MonoBehaviour
 		{
 			camera = Camera.main;
 		}
-		base.transform.rotation = camera.transform.rotation * Quaternion.Euler(rotation);
+		transform.rotation = camera.transform.rotation * Quaternion.Euler(rotation);
 	}
 }

@@ -19,6 +19,6 @@ public class ForceRenderQuene : MonoBehaviour
 				material.renderQueue = renderQueue;
 			}
 		}
-		Object.Destroy(this);
+		Destroy(this);
 	}
 }
