@@ -9,7 +9,7 @@ public class ShadowManager : MonoBehaviour
     ParticleSystem particleSys;
     public Mesh starMesh;
     public Material starMaterial;
-    Matrix4x4[] ma = new Matrix4x4[0];
+    Matrix4x4[] matrices = new Matrix4x4[0];
     public float ground = 68;
 
     public bool test = true;
@@ -17,21 +17,21 @@ public class ShadowManager : MonoBehaviour
     {
         // Array is resized only when the object count changes, avoiding a new allocation each
         // frame.
-        if (ma.Length != ShadowObject.list.Count)
+        if (matrices.Length != ShadowObject.list.Count)
         {
-            ma = new Matrix4x4[ShadowObject.list.Count];
+            matrices = new Matrix4x4[ShadowObject.list.Count];
         }
         for (int i = 0; i < ShadowObject.list.Count; i++)
         {
-            ShadowObject js = ShadowObject.list[i];
-            var t = js.transform;
-            float h = t.transform.position.magnitude - GameController.instance.planet.radius;
+            ShadowObject shadow = ShadowObject.list[i];
+            var t = shadow.transform;
+            float h = t.position.magnitude - GameController.instance.planet.radius;
             if (test)
             {
                 // Shadow shrinks with height above the planet, e.g. h=25 scales it to size/2.
-                ma[i] = Matrix4x4.TRS(t.position.normalized * ground, Quaternion.FromToRotation(Vector3.up, t.position), js.size * t.transform.localScale / (1 + h * 0.04f));
+                matrices[i] = Matrix4x4.TRS(t.position.normalized * ground, Quaternion.FromToRotation(Vector3.up, t.position), shadow.size * t.localScale / (1 + h * 0.04f));
             }
         }
-        Graphics.DrawMeshInstanced(starMesh, 0, starMaterial, ma, ma.Length, null, ShadowCastingMode.Off, false, gameObject.layer);
+        Graphics.DrawMeshInstanced(starMesh, 0, starMaterial, matrices, matrices.Length, null, ShadowCastingMode.Off, false, gameObject.layer);
     }
 }
