@@ -100,9 +100,9 @@ public class EmuEnding : EndingBase {
         script = TextManager.endings.GetList(scriptKey).ToArray();
         // Each line takes up to 4 seconds: 2 seconds of text, a camera cut, then 2 more seconds,
         // each half skippable with a click.
-        for (int time = 0; time < script.Length; time++) {
+        for (int line = 0; line < script.Length; line++) {
             //字幕表示
-            subtitle.text = script[time].Replace("[a]", string.Empty);
+            subtitle.text = script[line].Replace("[a]", string.Empty);
             float timer = Time.realtimeSinceStartup;
             while (Time.realtimeSinceStartup - timer < 2f && !Input.GetMouseButtonDown(0)) {
                 yield return null;
@@ -110,15 +110,15 @@ public class EmuEnding : EndingBase {
             // One frame on, so the same click does not end the second half too.
             yield return null;
             //カメラ切り替え
-            if (time % 2 == 0) {
+            if (line % 2 == 0) {
                 for (int i = 0; i < playerCameras.Length; i++) {
                     // Every camera in the group is set, so exactly one stays active; an empty
                     // array leaves the previous camera showing.
-                    playerCameras[i].gameObject.SetActive((time / 2) % playerCameras.Length == i);
+                    playerCameras[i].gameObject.SetActive((line / 2) % playerCameras.Length == i);
                 }
             } else {
                 for (int i = 0; i < emuCameras.Length; i++) {
-                    emuCameras[i].gameObject.SetActive((time / 2) % emuCameras.Length == i);
+                    emuCameras[i].gameObject.SetActive((line / 2) % emuCameras.Length == i);
                 }
             }
             timer = Time.realtimeSinceStartup;
